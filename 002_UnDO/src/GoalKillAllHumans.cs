@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class GoalKillAllHumans : BaseGoal
+{
+    protected override void OnStart()
+    {
+        if (PlayerManager.Instance != null)
+        {
+            PlayerManager.Instance.UnitRemoved += AnotherOneBitesTheDust;
+        }
+    }
+
+    private void AnotherOneBitesTheDust(GameObject unit)
+    {
+        // Assumes the player manager is an RtsPlayerManager, or the cast throws.
+        var playerUnits = ((RtsPlayerManager)PlayerManager.Instance).GetControlledZombies();
+        List<BaseCharacter> players = PlayerManager.Instance.Units;
+        if (playerUnits != null && players != null)
+        {
+            // Compares counts only. Completes once every unit in Units is matched in number by
+            // controlled zombies.
+            if (playerUnits.Count == players.Count && !IsComplete())
+            {
+                SetCompleted();
+            }
+        }
+        else
+        {
+            mLogger.Warn("GoalKillAllHumans: Could not get one of the lists needed!");
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public abstract class StatsListener : MonoBehaviour {
+
+	public abstract void StatUpdated(string statName, double oldValue, double newValue);
+	
+	/// <summary>
+	/// A listener receives no stat updates until this is called.
+	/// </summary>
+	public void init(){
+		StatsManager.Instance.StatUpdate += StatUpdated;
+	}
+}
