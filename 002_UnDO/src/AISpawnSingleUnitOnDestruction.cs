@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using PL = Behave.Runtime.Prolog;
 
 [RequireComponent(typeof(Destructible))]
 public class AISpawnSingleUnitOnDestruction : MonoBehaviour {

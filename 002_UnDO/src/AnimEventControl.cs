@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnDO;
-using PL = Behave.Runtime.Prolog;
 
 /// <summary>
 /// Anim event control.

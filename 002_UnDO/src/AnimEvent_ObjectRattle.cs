@@ -1,5 +1,4 @@
 using UnityEngine;
-using PL = Behave.Runtime.Prolog;
 
 public class AnimEvent_ObjectRattle : MonoBehaviour {
 	

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PL = Behave.Runtime.Prolog;
 
 public class AnimEvents_Mission02 : MonoBehaviour {
 	

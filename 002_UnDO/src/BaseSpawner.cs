@@ -1,5 +1,4 @@
 using System;
-using PL = UnDEAD.ProLog;
 using System.Collections;
 using UnityEngine;
 

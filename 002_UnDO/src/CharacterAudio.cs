@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using PL = UnDEAD.ProLog;
 
 /// <summary>
 /// Plays footsteps and cooldown-limited, chance-gated dialog lines for one character. Each new

@@ -149,7 +149,7 @@ public class CombatAgent: BACombatBehaviorLibrary_NewCombatAgentBlueprint
         }
         mInitialAggro = aggro;
 
-        mTree = BLCombatBehaviorLibrary.InstantiateTree(BLCombatBehaviorLibrary.TreeType.NewAgent, this);
+        mTree = BLCombatBehaviorLibrary.InstantiateTree(BLCombatBehaviorLibrary.TreeType.CombatAgent, this);
 
         frequency = defaultFrequency;
 
@@ -1171,9 +1171,9 @@ public class CombatAgent: BACombatBehaviorLibrary_NewCombatAgentBlueprint
                     }
                     return BehaveResult.Running;
                 }
-            case MergeState.NotMerging: // success
+            case MergeState.MergeDone: // success
                 {
-                    mLogger.Debug("TickMergeAction: NotMerging (success)");
+                    mLogger.Debug("TickMergeAction: MergeDone (success)");
                     // Clearing the group ends IsMerging, so ResetMain can reset the tree again.
                     mMergeGroup = null;
                     return BehaveResult.Success;

@@ -467,7 +467,7 @@ public class CombatBehavior : MonoBehaviour
             // Enemy is in range, attack if possible.
             BaseWeapon.BeginAttackResult result = weapon.BeginAttack(GetEnemyTransform());
             mLastAttackResult = result;
-            if (BaseWeapon.BeginAttackResult.Ready == result)
+            if (BaseWeapon.BeginAttackResult.Success == result)
             {
                 mAgent.PathBehavior.SetNavPriority(NavBehavior.NavPriority.Idle);
 

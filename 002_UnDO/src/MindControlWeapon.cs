@@ -67,7 +67,7 @@ public class MindControlWeapon : RangedWeapon
 
 			if (tracerEffect)
 			{
-				GameObject effect = PlayWeaponFX(tracerEffect, transform.position, Quaternion.identity);
+				GameObject effect = PlayWeaponFX(tracerEffect, transform.position, Quaternion.identity, false);
 				if(effect != null){
 					effect.transform.parent = transform.parent;
 				}
@@ -75,7 +75,7 @@ public class MindControlWeapon : RangedWeapon
 			
 			if(_targetOrigin && hitEffect)
 			{
-				GameObject effect = PlayWeaponFX(hitEffect, _targetOrigin.position, Quaternion.identity);
+				GameObject effect = PlayWeaponFX(hitEffect, _targetOrigin.position, Quaternion.identity, false);
 				if(effect != null){
 					effect.transform.parent = _targetOrigin;
 				}

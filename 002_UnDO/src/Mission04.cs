@@ -90,7 +90,7 @@ public class Mission04 : MonoBehaviour
         {			
 	 		_armArr1[x] = Instantiate(armyUnit01, new Vector3(armyTruck01.transform.position.x + Random.Range(-1, -4), armyTruck01.transform.position.y, armyTruck01.transform.position.z + Random.Range(-1, -4)),  Quaternion.identity) as GameObject;
 	 		SequenceBehavior sb = _armArr1[x].AddComponent<SequenceBehavior>();
-	 		sb.scriptedSequence = policePath01;	
+	 		sb.scriptedSequence = armyPath01;	
 	 		sb.isInterruptible = true;
         }    
 
@@ -114,6 +114,7 @@ public class Mission04 : MonoBehaviour
 			if(unit != null)
 				gKU.AddUnitToKillList(unit.GetComponentInChildren<BaseCharacter>());
 		}
+		gKU.RegisterForUnitDeathEvents();
 		
     }
 }

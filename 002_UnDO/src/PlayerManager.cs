@@ -3,9 +3,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using L7.BehaviorComponents;
 
-using SteamworksManagedCLI;
 
 using UnDO;
 
@@ -465,6 +463,9 @@ public class PlayerManager : MonoBehaviour {
 		
 		isMissionComplete = true;
 		
+		// The level-complete screen reads the result from the session.
+		if(GameSessionManager.Instance != null)
+			GameSessionManager.Instance.missionStats = new MissionStats(success);
 		
 		// Send Event
 		FireMissionEnded(success);

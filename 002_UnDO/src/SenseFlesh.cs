@@ -29,6 +29,8 @@ public class SenseFlesh : SenseEnemies {
 
             if (null == character)
                 continue;
+
+            enemies.Add(character);
         }
 
         return enemies;

@@ -99,9 +99,9 @@ public class SequenceBehavior : MonoBehaviour {
             }
 
             var navBehavior = GetComponent<NavBehavior>();
-            // With alwaysEndInAcceptanceRadius the whole radius becomes the stopping distance.
+            // With either end-in-radius flag the whole radius becomes the stopping distance.
             // Otherwise the radius only allows an early stop when the path is blocked.
-            if (scriptedSequence.alwaysEndInAcceptanceRadius)
+            if (endInAcceptanceRadius || scriptedSequence.alwaysEndInAcceptanceRadius)
                 navBehavior.SetFollowPrecision(scriptedSequence.acceptanceRadius);
             else
                 navBehavior.SetFollowPrecision(navBehavior.defaultFollowPrecision);

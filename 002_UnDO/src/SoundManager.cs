@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using PL = UnDEAD.ProLog;
 
 /// <summary>
 /// Singleton that survives scene loads. It plays positioned sounds and runs the combat music, which

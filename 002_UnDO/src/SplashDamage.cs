@@ -21,7 +21,7 @@ public class SplashDamage : MonoBehaviour
 	
 	public void DoDamage(BaseCharacter ignoreTarget, Vector3 position)
 	{
-        List<BaseCharacter> targets = GameUtil.OverlapSphere<BaseCharacter>(position, radius, layerMask);
+        List<BaseCharacter> targets = new List<BaseCharacter>(GameUtil.OverlapSphere<BaseCharacter>(position, radius, layerMask));
 
 		foreach(BaseCharacter target in targets)
 		{

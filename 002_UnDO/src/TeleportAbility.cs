@@ -61,7 +61,7 @@ public class TeleportAbility : SpecialAbility, IUnitSelector
             effectInstance.Play();
 		}
 		
-		NavBehavior nav = owner.CombatAgent.PathBehavior.NavAgent;
+		NavMeshAgent nav = owner.CombatAgent.PathBehavior.NavAgent;
 		// The nav agent is off while the transform moves and is switched back on at the new
 		// position.
 		nav.enabled = false;

@@ -1,0 +1,10 @@
+/// <summary>
+/// What an RtsUnit is doing.
+/// </summary>
+public enum UnitState
+{
+    Idle,
+    Moving,
+    Attacking,
+    Dead
+}

@@ -1,0 +1,46 @@
+// Stand-in for the Unity engine (UnityEngine.Random): seeded, so runs repeat.
+namespace UnityEngine
+{
+    public static class Random
+    {
+        static int sSeed = 12345;
+        static System.Random sRandom = new System.Random(sSeed);
+
+        public static int seed
+        {
+            get { return sSeed; }
+            set { sSeed = value; sRandom = new System.Random(value); }
+        }
+
+        public static float value { get { return (float)sRandom.NextDouble(); } }
+
+        /// <summary>A float between min and max, both inclusive.</summary>
+        public static float Range(float min, float max) { return min + (max - min) * value; }
+
+        /// <summary>An int from min (inclusive) to max (exclusive); min when max is not above it.</summary>
+        public static int Range(int min, int max) { return max <= min ? min : sRandom.Next(min, max); }
+
+        public static Vector2 insideUnitCircle
+        {
+            get
+            {
+                float angle = Range(0f, 2f * Mathf.PI);
+                float r = Mathf.Sqrt(value);
+                return new Vector2(Mathf.Cos(angle) * r, Mathf.Sin(angle) * r);
+            }
+        }
+
+        public static Vector3 onUnitSphere
+        {
+            get
+            {
+                float z = Range(-1f, 1f), angle = Range(0f, 2f * Mathf.PI), r = Mathf.Sqrt(1f - z * z);
+                return new Vector3(r * Mathf.Cos(angle), r * Mathf.Sin(angle), z);
+            }
+        }
+
+        public static Vector3 insideUnitSphere { get { return onUnitSphere * Mathf.Pow(value, 1f / 3f); } }
+
+        public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
+    }
+}
