@@ -206,6 +206,7 @@ public class BaseCharacter : MonoBehaviour
         ReportDeathStats(killingBlow);
 
         PlayerManager.Instance.RemoveUnit(this);
+        PlayerManager.Instance.EntityKilled(this, killingBlow);
 
         if (killingBlow.DestroyImmediate)
         {

@@ -102,7 +102,6 @@ public class RtsPlayerManager : PlayerManager
 
         mControlledZombies.Add(agent);
         mControlledObjects.Add(agent, agent.gameObject);
-        agent.DeathEvent += EntityKilled;
 
         mLogger.Debug("AddControlledZombie: " + agent.name + ", now " + mControlledZombies.Count);
         FireUnitAddedEvent(agent.gameObject);
@@ -121,21 +120,27 @@ public class RtsPlayerManager : PlayerManager
 
         GameObject unitObj = mControlledObjects[agent];
         mControlledObjects.Remove(agent);
-        // Found by reference, because a destroyed unit equals every other destroyed one.
-        mControlledZombies.RemoveAt(mControlledZombies.FindIndex(delegate(BaseCharacter unit) { return ReferenceEquals(unit, agent); }));
-        agent.DeathEvent -= EntityKilled;
+        mControlledZombies.Remove(agent);
 
         mLogger.Debug("RemoveControlledZombie: now " + mControlledZombies.Count);
         FireUnitRemovedEvent(unitObj);
     }
 
     /// <summary>
-    /// Hooked to the DeathEvent of every controlled zombie: a dead zombie leaves the player's
-    /// control. Bodies that will rise are counted in Meatsacks by their Meatsack.
+    /// Called for every unit that is killed, once it has left Units: a dead zombie leaves the
+    /// player's control, and any other death is reported through UnitRemoved too, so that the goals
+    /// can count what is left. Bodies that will rise are counted in Meatsacks by their Meatsack.
     /// </summary>
     public override void EntityKilled(BaseCharacter obj, WeaponHit killingBlow)
     {
-        RemoveControlledZombie(obj);
+        if (mControlledObjects.ContainsKey(obj))
+        {
+            RemoveControlledZombie(obj);
+        }
+        else
+        {
+            FireUnitRemovedEvent(obj.gameObject);
+        }
     }
 
     public int getFlesh()
