@@ -10,15 +10,15 @@ is available and to support testing on other platforms.
 	
 public class NullPurchaseAdapter : PurchaseAdapter {
 	
-	public PurchaseManager.Results result;
+	public PurchaseManager.Results result = PurchaseManager.Results.Fail;
 	
 	public void Init(List<Product> products){
 		Debug.Log( "NullPurchaseAdapter.Init(): purchasing is disabled");
 	}
 	
 	/// <summary>
-	/// Calls back synchronously with the result set in the Inspector. This clears PurchaseManager's
-	/// in-progress flag before doPurchase returns.
+	/// Calls back synchronously with result: purchasing is disabled, so it answers Fail unless a
+	/// tester sets it. This clears PurchaseManager's in-progress flag before doPurchase returns.
 	/// </summary>
 	public void doPurchase(Product product, int quantity, PurchaseManager.PurchaseResult resultDelegate){
 		Debug.Log("NullPurchaseApadter.doPurchase(): purchasing is disabled");
