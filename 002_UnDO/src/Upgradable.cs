@@ -59,7 +59,7 @@ public class Upgradable : MonoBehaviour {
     }
 
     void ApplyDamageUpgrade() {
-        MeleeWeapon mw = GetComponent<MeleeWeapon>();
+        MeleeWeapon mw = GetComponentInChildren<MeleeWeapon>();
         if (mw != null) {
             int upgradeLevel = GetDamageUpgrade();
             if (upgradeLevel > 0) {

@@ -40,6 +40,7 @@ namespace UnityEngine
             Resources.sAssets.Clear();
             Application.sQuitCalled = false;
             Application.sOpenedUrls.Clear();
+            Social.sProgress.Clear();
             Application.sPlatform = RuntimePlatform.WindowsPlayer;
             LayerMask.ResetNames();
             Log.Clear();
@@ -119,6 +120,13 @@ namespace UnityEngine
 
         public static bool QuitCalled { get { return Application.sQuitCalled; } }
         public static IList<string> OpenedUrls { get { return Application.sOpenedUrls; } }
+        /// <summary>The highest progress (0 to 100) that the platform took for this achievement; 0 when none.</summary>
+        public static double AchievementProgress(string id)
+        {
+            double progress;
+            return Social.sProgress.TryGetValue(id, out progress) ? progress : 0;
+        }
+
         public static int UnloadUnusedAssetsCalls { get { return Resources.sUnloadCalls; } }
 
         public static void SetScreenSize(int width, int height)
