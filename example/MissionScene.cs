@@ -106,6 +106,7 @@ public static class MissionScene
             weapon.stunPercentage = 0f;
             CombatBehavior combat = root.AddComponent<CombatBehavior>();
             combat.weapons = new List<BaseWeapon> { weapon };
+            combat.animAttackOnly = true;   // the attack clip's DoAttack event lands the blow
 
             root.AddComponent<CombatAgent>();
             SenseEnemies sense = root.AddComponent<SenseEnemies>();

@@ -18,7 +18,7 @@ public class AISpawnPoint : BaseSpawner
 
 	protected override bool IsReadyToSpawn()
 	{
-		return this.totalUnitsSpawned <= this.totalUnits && (this.assignRecruiter == null || this.assignRecruiter.CanRecruit());
+		return this.totalUnitsSpawned < this.totalUnits && (this.assignRecruiter == null || this.assignRecruiter.CanRecruit());
 	}
 
 	protected override void OnSpawned(GameObject spawned, int groupId)

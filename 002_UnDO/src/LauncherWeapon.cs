@@ -42,5 +42,9 @@ public class LauncherWeapon : RangedWeapon
 
         Transform projectile = Instantiate(projectileTemplate, tracer.position, Quaternion.LookRotation(projectileVelocity)) as Transform;
         projectile.rigidbody.velocity = projectileVelocity;
+        if (projectile.GetComponent<Projectile>() != null)
+        {
+            projectile.GetComponent<Projectile>().owner = owner;
+        }
     }
 }
