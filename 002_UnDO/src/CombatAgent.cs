@@ -679,7 +679,7 @@ public class CombatAgent: BACombatBehaviorLibrary_NewCombatAgentBlueprint
         
         if (mAnimator.spawnAnimations.Count > 1)
             mAnimator.PlaySpawn(hasRagdollTransform, ragdollHipOrientation);
-        else if (mAnimator.spawnAnimations.Count == 0)
+        else if (mAnimator.spawnAnimations.Count == 1)
             mAnimator.PlaySpawn();
         else
         {
