@@ -539,6 +539,10 @@ public abstract class RtsControls : MonoBehaviour {
             return false;
         }
 
+        if ((modifier & ActionModifier.UnitIconClick) != 0) {
+            mLastSelectedHudUnit = unit;
+        }
+
         if ((modifier & ActionModifier.Control) != 0) {
             if (unit.IsSelected()) {
                 DeselectUnit (unit);

@@ -518,6 +518,8 @@ public class RtsTouchControls : RtsControls {
     {
         base.Start();
         cameraPivot = transform;
+        // LateUpdate turns the pivot to -TargetRotation, so the target starts at the spawned facing.
+        TargetRotation = -cameraPivot.eulerAngles.y;
         Transform child = transform.FindChild("CameraPlayer");
         if (child)
         {
