@@ -17,8 +17,12 @@ namespace UnityEngine
         /// <summary>A float between min and max, both inclusive.</summary>
         public static float Range(float min, float max) { return min + (max - min) * value; }
 
-        /// <summary>An int from min (inclusive) to max (exclusive); min when max is not above it.</summary>
-        public static int Range(int min, int max) { return max <= min ? min : sRandom.Next(min, max); }
+        /// <summary>An int from min (inclusive) toward max (exclusive), also when max is below min.</summary>
+        public static int Range(int min, int max)
+        {
+            if (max == min) return min;
+            return max > min ? sRandom.Next(min, max) : min - sRandom.Next(0, min - max);
+        }
 
         public static Vector2 insideUnitCircle
         {
