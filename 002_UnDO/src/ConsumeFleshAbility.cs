@@ -33,8 +33,8 @@ public class ConsumeFleshAbility : SpecialAbility, IUnitSelector
 
     /// <summary>
     /// Returns the unit the reticle should lock on to, or null if it can't be targeted. Humans
-    /// always qualify. Flesh qualifies only when it carries TransferPain. Every other layer, and
-    /// the owner itself, gives null.
+    /// always qualify. Flesh qualifies only when it carries TransferPain, and then the grounded
+    /// stand-in below it is given. Every other layer, and the owner itself, gives null.
     /// </summary>
     public BaseCharacter GetTarget(BaseCharacter bc)
     {
@@ -77,7 +77,7 @@ public class ConsumeFleshAbility : SpecialAbility, IUnitSelector
                     gt.enabled = true;  // this makes sure the ground finder is on - normally this happens in Update.
                 }
 
-                return bc;
+                return gtbc;
             }
         }
         return null;

@@ -47,7 +47,7 @@ public class PlaceUnitButtonHandler : MonoBehaviour, IUnitSelector {
 		// prefabs must hold at least one entry. The integer Random.Range excludes the max, so any
 		// index from 0 to Length-1 can be picked.
 		Instantiate(prefabs[UnityEngine.Random.Range(0, prefabs.Length)], position, Quaternion.identity);
-		return false;	// Single use
+		return true;	// Single use
 	}
 
 	public bool UnitSelected( BaseCharacter unit ){

@@ -133,7 +133,7 @@ public class MergeGroup : ScriptableObject {
 
     /// <summary>
     /// Order: remove members from player control, wait mergeDelay, spawn effect, sound and morph
-    /// prefab, fade, wait out the fade, then destroy the members.
+    /// prefab (which the player then controls), fade, wait out the fade, then destroy the members.
     /// </summary>
     IEnumerator WaitForMorph() {
 
@@ -181,6 +181,7 @@ public class MergeGroup : ScriptableObject {
         BaseCharacter zBase = zGO.GetComponent<BaseCharacter>();
         if (zBase != null) {
             zBase.isSpawning = true;
+            playerManager.AddControlledZombie(zBase);
         }        
 
         SimpleLOD lodComponentBoss  = zGO.GetComponent< SimpleLOD >();
