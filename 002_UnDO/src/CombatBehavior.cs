@@ -551,6 +551,7 @@ public class CombatBehavior : MonoBehaviour
                 // The follow distance matches the weapon range, so movement stops where the weapon
                 // can reach.
                 behavior.SetFollowPrecision(mCurrentWeapon.range);
+                mCurrentWeapon.Activate(enemy);
             }
             mAgent.TickNextFrame();
         }

@@ -5,7 +5,8 @@ using Behave.Runtime;
 
 /// <summary>
 /// Melee weapon that speeds the owner up once the target is within rushRange. It ends the attack
-/// when the target is in weapon range, the enemy changes, or the rush is deactivated.
+/// when the target is in weapon range, the enemy changes, rushActiveTime passes, or the rush is
+/// deactivated.
 /// </summary>
 public class GrappleWeapon : MeleeWeapon
 {
@@ -50,7 +51,7 @@ public class GrappleWeapon : MeleeWeapon
         owner.CombatAgent.PathBehavior.NavAgent.speed = owner.CombatAgent.PathBehavior.runSpeed * rushSpeedFactor;
 
         float deadline = Time.time + rushActiveTime;
-        while (_isActive && owner.CombatBehavior.GetEnemy() == _target && Vector3.Distance(owner.transform.position, _target.transform.position) > range)
+        while (_isActive && Time.time < deadline && owner.CombatBehavior.GetEnemy() == _target && Vector3.Distance(owner.transform.position, _target.transform.position) > range)
         {
             Debug.Log("Waiting");
             yield return new WaitForSeconds(0.1f);

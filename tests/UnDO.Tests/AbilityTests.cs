@@ -233,4 +233,34 @@ public class AbilityTests : GameTest
         Assert.True(EngineHost.RunUntil(() => smash.IsReady(), 7f));
         Assert.Empty(EngineHost.Exceptions);
     }
+
+    [Fact]
+    public void GrappleRushesAtItsEnemyOnceCloseAndSlowsInReach()
+    {
+        MissionScene.Mission mission = Base();
+        GameObject prefab = MissionScene.UnitPrefab("grappler_unit", true, 100, 25);
+        Edit(prefab, root =>
+        {
+            GameObject claws = root.GetComponentInChildren<MeleeWeapon>().gameObject;
+            UnityEngine.Object.DestroyImmediate(claws.GetComponent<MeleeWeapon>());
+            GrappleWeapon grapple = claws.AddComponent<GrappleWeapon>();
+            grapple.damage = 25;
+            grapple.range = 1.5f;
+            grapple.rushRange = 4f;
+            root.GetComponent<CombatBehavior>().weapons = new List<BaseWeapon> { grapple };
+        });
+        BaseCharacter grappler = MissionScene.Place(prefab, Vector3.zero, true);
+        BaseCharacter human = MissionScene.Place(mission.HumanPrefab, new Vector3(0f, 0f, 10f), false);
+        human.CombatAgent.aggro = CombatAgent.AggroLevel.IgnoreSensor;
+        NavMeshAgent agent = grappler.CombatAgent.PathBehavior.NavAgent;
+        float runSpeed = grappler.CombatAgent.PathBehavior.runSpeed;
+
+        Assert.True(EngineHost.RunUntil(() => grappler.CombatBehavior.GetEnemy() == human, 1f));
+        Assert.Equal(runSpeed, agent.speed);
+        Assert.True(EngineHost.RunUntil(() => agent.speed > runSpeed, 5f));
+        Assert.InRange(Vector3.Distance(grappler.transform.position, human.transform.position), 1.5f, 4.2f);
+        Assert.True(EngineHost.RunUntil(() => human.Health < human.MaxHealth, 5f));
+        Assert.True(EngineHost.RunUntil(() => agent.speed == runSpeed, 2.2f));
+        Assert.Empty(EngineHost.Exceptions);
+    }
 }
