@@ -402,6 +402,7 @@ public class SoundManager : MonoBehaviour
 					if (this.fadingOut)
 					{
 						base.StopCoroutine("FadeOut");
+						this.fadingOut = false;
 					}
 					this.fadingUp = true;
 					base.StartCoroutine(this.FadeUp(duration));
@@ -493,6 +494,8 @@ public class SoundManager : MonoBehaviour
 			{
 				// Started by name because StopCoroutine("FadeOut") can only stop a coroutine that
 				// was started by name.
+				this.fadingOut = true;
+				this.atFullSongVolume = false;
 				base.StartCoroutine("FadeOut", this.streamingSongFadeOutDuration);
 				this.countingDown = false;
 				break;
