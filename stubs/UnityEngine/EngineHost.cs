@@ -99,6 +99,9 @@ namespace UnityEngine
 
         public static void DefineLayer(int layer, string name) { LayerMask.sNames[layer] = name; }
 
+        /// <summary>Names a nav mesh layer of the scene (e.g. a "door_layer..." layer), for NavMesh.GetNavMeshLayerFromName.</summary>
+        public static void DefineNavMeshLayer(int layer, string name) { NavMesh.sLayers[name] = layer; }
+
         public static string DataFolder
         {
             get { return Application.sDataPath; }
