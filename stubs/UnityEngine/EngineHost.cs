@@ -33,6 +33,7 @@ namespace UnityEngine
             Time.sTimeScale = 1f;
             Random.seed = 12345;
             Input.Clear();
+            SetScreenSize(1024, 768);
             GUI.sClicks.Clear();
             GUI.sClicked.Clear();
             GUI.sTyping.Clear();
