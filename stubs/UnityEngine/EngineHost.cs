@@ -185,6 +185,13 @@ namespace UnityEngine
             return GUI.sClicked.Count > before;
         }
 
+        /// <summary>Clicks, in the next frame, the index-th control (from 0, in drawing order) that has this text.</summary>
+        public static bool ClickGUI(string text, int index)
+        {
+            GUI.sSkips[text] = index;
+            return ClickGUI(text);
+        }
+
         /// <summary>Replaces, in the next OnGUI pass, the text of the text field that shows currentText.</summary>
         public static void TypeInGUI(string currentText, string newText) { GUI.sTyping[currentText] = newText; }
 

@@ -55,6 +55,7 @@ namespace UnityEngine
         internal static readonly List<string> sClicks = new List<string>();
         internal static readonly Dictionary<string, string> sTyping = new Dictionary<string, string>();
         internal static readonly List<string> sClicked = new List<string>();
+        internal static readonly Dictionary<string, int> sSkips = new Dictionary<string, int>();   // controls with the text to pass over first
         internal static Event sNextEvent;
         static GUISkin sSkin;
         static string sNextName, sFocused;
@@ -78,13 +79,21 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             sClicks.Clear();
+            sSkips.Clear();
             sTyping.Clear();
             Event.sCurrent = null;
         }
 
         internal static bool Clicked(string text)
         {
-            if (text == null || !enabled || !sClicks.Remove(text)) return false;
+            if (text == null || !enabled || !sClicks.Contains(text)) return false;
+            int skip;
+            if (sSkips.TryGetValue(text, out skip) && skip > 0)
+            {
+                sSkips[text] = skip - 1;
+                return false;
+            }
+            sClicks.Remove(text);
             sClicked.Add(text);
             return true;
         }
