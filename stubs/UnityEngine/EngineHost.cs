@@ -39,6 +39,7 @@ namespace UnityEngine
             GUI.sTyping.Clear();
             GUI.sNextEvent = null;
             Resources.sAssets.Clear();
+            Resources.sUnloadCalls = 0;
             Application.sQuitCalled = false;
             Application.sOpenedUrls.Clear();
             Application.sPlatform = RuntimePlatform.WindowsPlayer;

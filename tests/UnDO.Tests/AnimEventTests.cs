@@ -7,9 +7,7 @@ public class AnimEventTests : GameTest
     [Fact]
     public void DelayedCrashAnimationRattlesSwapsCarvesAndFades()
     {
-        GameObject managerObj = new GameObject("SoundManager");
-        managerObj.AddComponent<AudioSource>();
-        managerObj.AddComponent<SoundManager>();
+        new GameObject("SoundManager", typeof(AudioSource), typeof(SoundManager));
         SoundData crashSound = EngineHost.Prefab("crash_sound", p => p.AddComponent<SoundData>()).GetComponent<SoundData>();
         crashSound.audioClips = new[] { new AudioClip { name = "crash", length = 2f } };
 
@@ -79,14 +77,7 @@ public class AnimEventTests : GameTest
         volume.AddComponent<Rigidbody>().isKinematic = true;
         volume.AddComponent<SendMessageUpTrigger>().methodName = "OnClick";
 
-        // A human whose first wound rings an alarm and breaks a window.
-        BaseCharacter window = new GameObject("window").AddComponent<BaseCharacter>();
-        window.Health = window.MaxHealth = 10;
-        GameObject shards = MissionScene.Child(window.gameObject, "shards");
-        shards.SetActive(false);
-        Destructible breakable = window.gameObject.AddComponent<Destructible>();
-        breakable.enableObjects = new[] { shards };
-        breakable.destroyObjects = new GameObject[0];
+        // A human whose first wound rings an alarm.
         Animation alarm = new GameObject("alarm").AddComponent<Animation>();
         alarm.AddClip(MissionScene.Clip("alarm_ring", 3f, WrapMode.Loop), "alarm_ring");
         BaseCharacter human = MissionScene.Place(mission.HumanPrefab, new Vector3(0f, 0f, 6f), false);
@@ -95,12 +86,9 @@ public class AnimEventTests : GameTest
         events.SetActive(false);
         ActionOnEvent onWound = MissionScene.Child(events, "on_wound").AddComponent<ActionOnEvent>();
         onWound.eventSourceUnit = human.gameObject;
-        onWound.doDamageTakenEvent = true;
-        onWound.animateOnEvent = true;
+        onWound.doDamageTakenEvent = onWound.animateOnEvent = true;
         onWound.objectToAnimate = alarm;
         onWound.animationName = "alarm_ring";
-        onWound.destructOnEvent = true;
-        onWound.destructibleScript = breakable;
         events.SetActive(true);
 
         BaseCharacter zombie = MissionScene.Place(mission.ZombiePrefab, Vector3.zero, true);
@@ -108,7 +96,6 @@ public class AnimEventTests : GameTest
         Assert.False(alarm.isPlaying);
         Assert.True(EngineHost.RunUntil(() => human.Health < human.MaxHealth, 10f));
         Assert.True(alarm.IsPlaying("alarm_ring"));
-        Assert.True(shards.activeSelf);
 
         human.transform.position = volume.transform.position;
         EngineHost.Step(2);

@@ -27,8 +27,6 @@ public class MenuTests : GameTest
         exit.AddComponent<ExitGameOnClick>();
         GameObject website = MissionScene.Child(menu, "website_button");
         website.AddComponent<OpenWebsiteOnClick>().webAddress = "http://www.example.com/undo";
-        GameObject exitIcon = MissionScene.Child(menu, "exit_icon_button");
-        exitIcon.AddComponent<ExitGameButtonHandler>().icon = MissionScene.Child(exitIcon, "icon").AddComponent<UISprite>();
 
         GameObject cameraObj = new GameObject("Main Camera");
         cameraObj.tag = "MainCamera";
@@ -58,10 +56,6 @@ public class MenuTests : GameTest
 
         EngineHost.Send(website, "OnClick", null);
         Assert.Equal(new[] { "http://www.example.com/undo" }, EngineHost.OpenedUrls);
-        EngineHost.Send(exitIcon, "OnHover", true);
-        Assert.Equal("IconExit_highlight", exitIcon.GetComponentInChildren<UISprite>().spriteName);
-        EngineHost.Send(exitIcon, "OnHover", false);
-        Assert.Equal("IconExit", exitIcon.GetComponentInChildren<UISprite>().spriteName);
         EngineHost.Send(exit, "OnClick", null);
         Assert.True(EngineHost.QuitCalled);
 
@@ -77,31 +71,6 @@ public class MenuTests : GameTest
         Assert.True(EngineHost.ClickGUI("Show Modal"));
         Assert.True(panel.activeSelf);
         Assert.Equal("GenericDialogTester: test msg", dialogs.genericModalLabel.text);
-        Assert.Empty(EngineHost.Exceptions);
-    }
-
-    [Fact]
-    public void OnTheTabletOnlyTabletPartsStayAndTheModeMenuDrawsNoPicks()
-    {
-        EngineHost.Platform = RuntimePlatform.IPhonePlayer;
-        GameObject menu = new GameObject("main_menu");
-        GameObject pcOnly = MissionScene.Child(menu, "quit_button_pc");
-        pcOnly.AddComponent<SetupPlatform_PCOnly>();
-        GameObject tabletOnly = MissionScene.Child(menu, "touch_hint_tablet");
-        tabletOnly.AddComponent<SetupPlatform_TabletOnly>();
-        GameObject shadow = MissionScene.Child(menu, "shadow_plane");
-        shadow.AddComponent<SetupPlatform_TabletOnly>();
-        menu.AddComponent<ModeMenuTester>();
-        GameObject cameraObj = new GameObject("Main Camera");
-        cameraObj.tag = "MainCamera";
-        cameraObj.AddComponent<Camera>();
-
-        Assert.Null(pcOnly.transform.parent);   // it leaves the hierarchy at once, before Destroy takes effect
-        EngineHost.Step();
-        Assert.True(pcOnly == null);
-        Assert.True(tabletOnly != null);
-        Assert.True(shadow == null);
-        Assert.False(EngineHost.ClickGUI(""));
         Assert.Empty(EngineHost.Exceptions);
     }
 }

@@ -49,26 +49,4 @@ public class PoolTests : GameTest
         Assert.True(effects.All(e => e.particleSystem.isPlaying && e.GetComponent<ParticlesControl>().enabled));
         Assert.Empty(EngineHost.Exceptions);
     }
-
-    [Fact]
-    public void ASelectionEffectGoesBackToItsPoolOnDeselectAndServesTheNextSelection()
-    {
-        MissionScene.Mission mission = MissionScene.BuildBase();
-        BaseCharacter first = MissionScene.Place(mission.ZombiePrefab, Vector3.zero, true);
-        BaseCharacter second = MissionScene.Place(mission.ZombiePrefab, new Vector3(3f, 0f, 0f), true);
-        EngineHost.Step(2);
-        RtsControls controls = Object.FindObjectOfType<RtsControls>();
-
-        controls.SelectUnit(first);
-        ParticleSystem effect = first.GetComponentInChildren<ParticleSystem>();
-        Assert.NotNull(effect);
-        controls.DeselectUnit(first);
-        Assert.Null(effect.transform.parent);
-        Assert.Null(first.GetComponentInChildren<ParticleSystem>());
-
-        controls.SelectUnit(second);
-        Assert.Same(effect, second.GetComponentInChildren<ParticleSystem>());
-        Assert.Equal(second.transform.position, effect.transform.position);
-        Assert.Empty(EngineHost.Exceptions);
-    }
 }

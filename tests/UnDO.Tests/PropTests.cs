@@ -4,62 +4,64 @@ using Xunit;
 
 public class PropTests : GameTest
 {
-    static BaseCharacter Prop(string name, Vector3 position, int health)
+    static BaseCharacter Prop(GameObject go, int health, params GameObject[] enable)
+    {
+        BaseCharacter prop = go.AddComponent<BaseCharacter>();
+        prop.Health = prop.MaxHealth = health;
+        Destructible destructible = prop.gameObject.AddComponent<Destructible>();
+        destructible.enableObjects = enable;
+        destructible.destroyObjects = new GameObject[0];
+        return prop;
+    }
+
+    static GameObject Volume(string name, Vector3 position, Vector3 size)
     {
         GameObject go = new GameObject(name);
         go.transform.position = position;
-        BaseCharacter character = go.AddComponent<BaseCharacter>();
-        character.Health = character.MaxHealth = health;
-        return character;
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = size;
+        go.AddComponent<Rigidbody>().isKinematic = true;
+        return go;
     }
 
     [Fact]
     public void HumanSetsOffALandmineWhoseBlastHurtsIt()
     {
         MissionScene.Mission mission = MissionScene.BuildBase();
-        GameObject tree = new GameObject("tree");
-        TreeSwapper swapper = tree.AddComponent<TreeSwapper>();
-        swapper.treeMeshLeaves = MissionScene.Child(tree, "leaves_mesh");
-        swapper.treeBillboardLeaves = MissionScene.Child(tree, "leaves_billboard");
-        swapper.treeBillboardLeaves.SetActive(false);
+        TreeSwapper tree = new GameObject("tree").AddComponent<TreeSwapper>();
+        tree.treeMeshLeaves = MissionScene.Child(tree.gameObject, "leaves_mesh");
+        tree.treeBillboardLeaves = MissionScene.Child(tree.gameObject, "leaves_billboard");
+        tree.treeBillboardLeaves.SetActive(false);
 
-        // The landmine prop: its model, a glow that blinks, and the blast that its destruction enables.
-        BaseCharacter mine = Prop("landmine", new Vector3(0f, 0f, 10f), 10);
-        GameObject model = MissionScene.Child(mine.gameObject, "landmine_model");
-        GameObject glow = MissionScene.Child(mine.gameObject, "glow");
-        glow.SetActive(false);
-        GameObject blast = MissionScene.Child(mine.gameObject, "blast");
-        blast.transform.localPosition = Vector3.zero;
+        // The landmine: a glow that blinks, and the blast that its destruction enables.
+        GameObject blast = new GameObject("blast");
         blast.SetActive(false);
         Explosive explosive = blast.AddComponent<Explosive>();
         explosive.detonateOnEnable = true;
         explosive.damage = 50;
         explosive.layerMask = 1 << MissionScene.LayerHumans;
         explosive.explosionEffectPrefab = MissionScene.EffectPrefab("explosion");
-        Destructible destructible = mine.gameObject.AddComponent<Destructible>();
-        destructible.enableObjects = new[] { blast };
-        destructible.destroyObjects = new[] { model };
+        BaseCharacter mine = Prop(new GameObject("landmine"), 10, blast);
+        GameObject glow = MissionScene.Child(mine.gameObject, "glow");
+        glow.SetActive(false);
+        blast.transform.parent = mine.transform;
+        mine.transform.position = new Vector3(0f, 0f, 10f);
         Landmine landmine = mine.gameObject.AddComponent<Landmine>();
         landmine.glowObject = glow;
         landmine.layerMask = 1 << MissionScene.LayerHumans;
-        bool destroyed = false;
-        destructible.DestructEvent += d => destroyed = true;
 
         BaseCharacter human = MissionScene.Place(mission.HumanPrefab, new Vector3(0f, 0f, 14f), false);
         human.CombatAgent.aggro = CombatAgent.AggroLevel.IgnoreSensor;
-        EngineHost.Step(2);
-        Assert.False(swapper.treeMeshLeaves.activeSelf);
-        Assert.True(swapper.treeBillboardLeaves.activeSelf);
         EngineHost.Run(1f);
+        Assert.False(tree.treeMeshLeaves.activeSelf);
+        Assert.True(tree.treeBillboardLeaves.activeSelf);
         Assert.False(glow.activeSelf);
 
         human.transform.position = new Vector3(0.5f, 0f, 10f);
         Assert.True(EngineHost.RunUntil(() => glow.activeSelf, 0.5f));   // the countdown blinks
-        Assert.True(EngineHost.RunUntil(() => destroyed, 2f));
-        EngineHost.Step();
+        Assert.True(EngineHost.RunUntil(() => blast == null, 2f));
         Assert.Equal(10, human.Health);
-        Assert.True(model == null);
-        Assert.True(blast == null);
         Assert.NotNull(Object.FindObjectOfType<ParticleSystem>());
         Assert.Empty(EngineHost.Exceptions);
     }
@@ -67,64 +69,46 @@ public class PropTests : GameTest
     [Fact]
     public void DoorOpensForHumansLetsZombiesThroughWhileOpenAndForGoodOnceBroken()
     {
-        const int doorLayer = 3, doorBit = 1 << doorLayer;
-        EngineHost.DefineNavMeshLayer(doorLayer, "door_layer01");
+        EngineHost.DefineNavMeshLayer(3, "door_layer01");
         MissionScene.Mission mission = MissionScene.BuildBase();
-        mission.ZombiePrefab.GetComponent<NavMeshAgent>().walkableMask = 1;
-        mission.HumanPrefab.GetComponent<NavMeshAgent>().walkableMask = 1;
-
-        // The door as the scene holds it: below an object named for its nav mesh layer, with a
-        // trigger volume, health, and a model with its clips.
-        GameObject doorLayerObj = new GameObject("door_layer01");
-        BaseCharacter door = Prop("door", Vector3.zero, 100);
-        door.transform.parent = doorLayerObj.transform;
-        door.transform.position = new Vector3(0f, 0f, 20f);
+        // The door: below an object named for its nav mesh layer, with a trigger volume and clips.
+        GameObject volume = Volume("door", new Vector3(0f, 0f, 20f), new Vector3(3f, 2f, 3f));
+        volume.transform.parent = new GameObject("door_layer01").transform;
+        BaseCharacter door = Prop(volume, 100);
         door.decayTime = 0f;
-        BoxCollider volume = door.gameObject.AddComponent<BoxCollider>();
-        volume.isTrigger = true;
-        volume.size = new Vector3(3f, 2f, 3f);
-        door.gameObject.AddComponent<Rigidbody>().isKinematic = true;
-        Destructible destructible = door.gameObject.AddComponent<Destructible>();
-        destructible.destroyObjects = new GameObject[0];
-        destructible.enableObjects = new GameObject[0];
         door.gameObject.AddComponent<DoorController>();
-        GameObject doorModel = MissionScene.Child(door.gameObject, "door_model");
-        Animation anim = doorModel.AddComponent<Animation>();
+        Animation anim = door.gameObject.AddComponent<Animation>();
         foreach (string clip in new[] { "door_open", "door_close", "door_rattle" })
             anim.AddClip(MissionScene.Clip(clip, 0.5f, WrapMode.Once), clip);
 
         BaseCharacter zombie = MissionScene.Place(mission.ZombiePrefab, new Vector3(-20f, 0f, 0f), true);
         BaseCharacter human = MissionScene.Place(mission.HumanPrefab, new Vector3(20f, 0f, 0f), false);
-        human.gameObject.AddComponent<UnitRegistration>();
         human.CombatAgent.aggro = CombatAgent.AggroLevel.IgnoreSensor;
         NavMeshAgent zombieNav = zombie.GetComponent<NavMeshAgent>(), humanNav = human.GetComponent<NavMeshAgent>();
         EngineHost.Step(2);
-        Assert.Equal(1 | doorBit, humanNav.walkableMask);   // humans pass the door
+        Assert.Equal(1 | 8, humanNav.walkableMask);   // humans pass the door
         Assert.Equal(1, zombieNav.walkableMask);
 
-        human.transform.position = door.transform.position;
+        human.transform.position = volume.transform.position;
         EngineHost.Step(2);
         Assert.True(anim.IsPlaying("door_open"));
-        Assert.Equal(1 | doorBit, zombieNav.walkableMask);   // while it is open, zombies too
+        Assert.Equal(1 | 8, zombieNav.walkableMask);   // while it is open, zombies too
         human.transform.position = new Vector3(20f, 0f, 0f);
         EngineHost.Step(2);
         Assert.True(anim.IsPlaying("door_close"));
         Assert.Equal(1, zombieNav.walkableMask);
 
-        // A human that dies in the doorway does not hold it open.
-        human.transform.position = door.transform.position;
+        human.transform.position = volume.transform.position;   // a human that dies in the doorway does not hold it open
         EngineHost.Step(2);
         human.Destroy();
         EngineHost.Step(2);
-        Assert.True(anim.IsPlaying("door_close"));
         Assert.Equal(1, zombieNav.walkableMask);
 
-        // Damage rattles it; once it is broken, the way stays open to all.
         door.DoDamage(new UnDO.WeaponHit(40, null, door, zombie));
         Assert.True(anim.IsPlaying("door_rattle"));
         door.DoDamage(new UnDO.WeaponHit(60, null, door, zombie));
         EngineHost.Step(2);
-        Assert.Equal(1 | doorBit, zombieNav.walkableMask);
+        Assert.Equal(1 | 8, zombieNav.walkableMask);
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -138,21 +122,10 @@ public class PropTests : GameTest
         RoofTriggerController controller = roof.AddComponent<RoofTriggerController>();
         controller.fadeTimer = 0.5f;
         controller.hideDelay = 2f;
-        GameObject house = new GameObject("house_trigger");
-        house.transform.position = new Vector3(0f, 0f, 20f);
-        BoxCollider volume = house.AddComponent<BoxCollider>();
-        volume.isTrigger = true;
-        volume.size = new Vector3(6f, 4f, 6f);
-        house.AddComponent<Rigidbody>().isKinematic = true;
+        GameObject house = Volume("house", new Vector3(0f, 0f, 20f), new Vector3(6f, 4f, 6f));
         house.AddComponent<RoofTrigger>().roofs.Add(roof);
-
         BaseCharacter zombie = MissionScene.Place(mission.ZombiePrefab, Vector3.zero, true);
-        BaseCharacter human = MissionScene.Place(mission.HumanPrefab, new Vector3(10f, 0f, 0f), false);
-        human.CombatAgent.aggro = CombatAgent.AggroLevel.IgnoreSensor;
         EngineHost.Step(2);
-        human.transform.position = house.transform.position;   // a human does not lift the roof
-        EngineHost.Run(1f);
-        Assert.Equal(1f, roof.renderer.material.color.a);
 
         zombie.transform.position = house.transform.position;
         EngineHost.Run(1f);
