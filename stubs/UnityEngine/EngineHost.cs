@@ -33,11 +33,13 @@ namespace UnityEngine
             Time.sTimeScale = 1f;
             Random.seed = 12345;
             Input.Clear();
+            SetScreenSize(1024, 768);
             GUI.sClicks.Clear();
             GUI.sClicked.Clear();
             GUI.sTyping.Clear();
             GUI.sNextEvent = null;
             Resources.sAssets.Clear();
+            Resources.sUnloadCalls = 0;
             Application.sQuitCalled = false;
             Application.sOpenedUrls.Clear();
             Social.sProgress.Clear();
@@ -99,6 +101,9 @@ namespace UnityEngine
         }
 
         public static void DefineLayer(int layer, string name) { LayerMask.sNames[layer] = name; }
+
+        /// <summary>Names a nav mesh layer of the scene (e.g. a "door_layer..." layer), for NavMesh.GetNavMeshLayerFromName.</summary>
+        public static void DefineNavMeshLayer(int layer, string name) { NavMesh.sLayers[name] = layer; }
 
         public static string DataFolder
         {
@@ -187,6 +192,13 @@ namespace UnityEngine
             int before = GUI.sClicked.Count;
             Step();
             return GUI.sClicked.Count > before;
+        }
+
+        /// <summary>Clicks, in the next frame, the index-th control (from 0, in drawing order) that has this text.</summary>
+        public static bool ClickGUI(string text, int index)
+        {
+            GUI.sSkips[text] = index;
+            return ClickGUI(text);
         }
 
         /// <summary>Replaces, in the next OnGUI pass, the text of the text field that shows currentText.</summary>
