@@ -73,12 +73,6 @@ namespace UnityEngine
         public float length { get; set; }
         public WrapMode wrapMode { get; set; }
 
-        public float frameRate
-        {
-            get { return mFrameRate; }
-            set { mFrameRate = value; }
-        }
-
         public AnimationEvent[] events
         {
             get { return mEvents.ToArray(); }
@@ -129,12 +123,6 @@ namespace UnityEngine
                 mFromStart = value == 0f;
                 mVersion++;
             }
-        }
-
-        public float normalizedTime
-        {
-            get { return length > 0f ? mTime / length : 0f; }
-            set { time = value * length; }
         }
 
         public float weight
@@ -234,18 +222,6 @@ namespace UnityEngine
             s = new AnimationState(clip, newName);
             s.wrapMode = clip.wrapMode != WrapMode.Default ? clip.wrapMode : m_WrapMode;
             mStates.Add(s);
-        }
-
-        public void RemoveClip(string clipName)
-        {
-            AnimationState s = this[clipName];
-            if (s != null) RemoveState(s);
-        }
-
-        public void RemoveClip(AnimationClip clip)
-        {
-            foreach (AnimationState s in mStates.ToArray())
-                if (s.mClip == clip) RemoveState(s);
         }
 
         void RemoveState(AnimationState s)

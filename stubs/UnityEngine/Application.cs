@@ -65,7 +65,6 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return sValues.ContainsKey(key); }
         public static void DeleteKey(string key) { sValues.Remove(key); }
-        public static void DeleteAll() { sValues.Clear(); }
         public static void SetInt(string key, int value) { sValues[key] = value; }
         public static void SetFloat(string key, float value) { sValues[key] = value; }
         public static void SetString(string key, string value) { sValues[key] = value; }
@@ -92,25 +91,9 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Loads what the host registered under a path.</summary>
     public static class Resources
     {
-        internal static readonly Dictionary<string, Object> sAssets = new Dictionary<string, Object>();
         internal static int sUnloadCalls;
-
-        public static Object Load(string path)
-        {
-            Object o;
-            return sAssets.TryGetValue(path, out o) ? o : null;
-        }
-
-        public static Object Load(string path, System.Type systemTypeInstance)
-        {
-            Object o = Load(path);
-            return o != null && systemTypeInstance.IsInstanceOfType(o) ? o : null;
-        }
-
-        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
         public static AsyncOperation UnloadUnusedAssets()
         {

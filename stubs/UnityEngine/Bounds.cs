@@ -40,18 +40,6 @@ namespace UnityEngine
             Vector3 a = min, b = max;
             return point.x >= a.x && point.x <= b.x && point.y >= a.y && point.y <= b.y && point.z >= a.z && point.z <= b.z;
         }
-        public float SqrDistance(Vector3 point)
-        {
-            float sqr = 0f;
-            for (int i = 0; i < 3; i++)
-            {
-                float d = point[i] - m_Center[i];
-                float e = m_Extents[i];
-                if (d < -e) { float t = d + e; sqr += t * t; }
-                else if (d > e) { float t = d - e; sqr += t * t; }
-            }
-            return sqr;
-        }
         public Vector3 ClosestPoint(Vector3 point)
         {
             Vector3 a = min, b = max;

@@ -30,8 +30,6 @@ namespace UnityEngine
 
         public Bounds bounds { get { return Physics.ShapeBounds(WorldShape()); } }
 
-        public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
-
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
         {
             return Physics.RaycastCollider(this, WorldShape(), ray.origin, ray.direction, distance, out hitInfo);

@@ -1,5 +1,5 @@
 // The host's side of the engine stand-in (not Unity API): it steps frames, sets input, clicks GUI controls by
-// their text, builds prefabs outside the scene, registers resources and sets the data folder. The start
+// their text, builds prefabs outside the scene, names layers and sets the data folder. The start
 // (example/) and the tests drive the game through it.
 using System;
 using System.Collections.Generic;
@@ -38,7 +38,6 @@ namespace UnityEngine
             GUI.sClicked.Clear();
             GUI.sTyping.Clear();
             GUI.sNextEvent = null;
-            Resources.sAssets.Clear();
             Resources.sUnloadCalls = 0;
             Application.sQuitCalled = false;
             Application.sOpenedUrls.Clear();
@@ -49,12 +48,6 @@ namespace UnityEngine
             Exceptions.Clear();
             PlayerPrefs.Load();
             FingerGestures.GlobalTouchFilter = null;
-        }
-
-        public static float FrameStep
-        {
-            get { return Time.sFrameStep; }
-            set { Time.sFrameStep = value; }
         }
 
         /// <summary>Plays one frame.</summary>
@@ -139,8 +132,6 @@ namespace UnityEngine
             Screen.sWidth = width;
             Screen.sHeight = height;
         }
-
-        public static void RegisterResource(string path, Object asset) { Resources.sAssets[path] = asset; }
 
         // ---- input: a press is seen as "down" in the next frame and as held until released ----
 

@@ -20,8 +20,6 @@ namespace UnityEngine
         public KeyCode keyCode;
         public char character;
         public Vector2 mousePosition;
-        public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
-        public bool isMouse { get { return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseDrag; } }
         public void Use() { type = EventType.Used; }
     }
 
@@ -36,7 +34,6 @@ namespace UnityEngine
     public class GUIContent
     {
         public string text = "";
-        public string tooltip = "";
         public GUIContent() { }
         public GUIContent(string text) { this.text = text; }
         public static GUIContent none { get { return new GUIContent(); } }
@@ -122,7 +119,6 @@ namespace UnityEngine
         public static string TextField(Rect position, string text, GUIStyle style) { return Field(text); }
         public static void SetNextControlName(string name) { sNextName = name; }
         public static void FocusControl(string name) { sFocused = name; }
-        public static string GetNameOfFocusedControl() { return sFocused ?? ""; }
 
         static string Field(string text)
         {
@@ -155,13 +151,7 @@ namespace UnityEngine
         public static void BeginArea(Rect screenRect, GUIStyle style) { }
         public static void BeginArea(Rect screenRect, string text, GUIStyle style) { }
         public static void EndArea() { }
-        public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
         public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
-        public static GUILayoutOption MinWidth(float minWidth) { return new GUILayoutOption(); }
         public static GUILayoutOption MinHeight(float minHeight) { return new GUILayoutOption(); }
-        public static GUILayoutOption MaxWidth(float maxWidth) { return new GUILayoutOption(); }
-        public static GUILayoutOption MaxHeight(float maxHeight) { return new GUILayoutOption(); }
-        public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption(); }
-        public static GUILayoutOption ExpandHeight(bool expand) { return new GUILayoutOption(); }
     }
 }

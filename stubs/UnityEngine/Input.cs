@@ -29,26 +29,19 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return sHeld.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return sDown.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return sUp.Contains(key); }
-        public static bool anyKey { get { return sHeld.Count > 0 || sButtonsHeld.Count > 0; } }
         public static bool anyKeyDown { get { return sDown.Count > 0 || sButtonsDown.Count > 0; } }
 
         public static bool GetMouseButton(int button) { return sHeld.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return sDown.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return sUp.Contains(KeyCode.Mouse0 + button); }
         public static Vector3 mousePosition { get { return sMousePosition; } }
-
-        public static bool GetButton(string buttonName) { return sButtonsHeld.Contains(buttonName); }
         public static bool GetButtonDown(string buttonName) { return sButtonsDown.Contains(buttonName); }
-        public static bool GetButtonUp(string buttonName) { return sButtonsUp.Contains(buttonName); }
 
         public static float GetAxis(string axisName)
         {
             float v;
             return sAxes.TryGetValue(axisName, out v) ? v : 0f;
         }
-
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
     }
 
     public static class Screen

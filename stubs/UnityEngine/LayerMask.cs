@@ -35,18 +35,5 @@ namespace UnityEngine
                 if (sNames[i] == layerName && layerName != "") return i;
             return -1;
         }
-
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? sNames[layer] : ""; }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames)
-            {
-                int l = NameToLayer(n);
-                if (l >= 0) mask |= 1 << l;
-            }
-            return mask;
-        }
     }
 }

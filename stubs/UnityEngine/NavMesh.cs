@@ -55,12 +55,6 @@ namespace UnityEngine
         public Vector3[] corners { get { return (Vector3[])m_Corners.Clone(); } }
 
         public NavMeshPathStatus status { get { return m_Status; } }
-
-        public void ClearCorners()
-        {
-            m_Corners = new Vector3[0];
-            m_Status = NavMeshPathStatus.PathInvalid;
-        }
     }
 
     public static class NavMesh
@@ -76,12 +70,6 @@ namespace UnityEngine
         {
             path.m_Corners = new Vector3[] { sourcePosition, targetPosition };
             path.m_Status = NavMeshPathStatus.PathComplete;
-            return true;
-        }
-
-        public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int allowedMask)
-        {
-            hit = new NavMeshHit(sourcePosition, 0f, true);
             return true;
         }
 
@@ -145,39 +133,21 @@ namespace UnityEngine
         public float stoppingDistance { get { return m_StoppingDistance; } set { m_StoppingDistance = value; } }
         public float radius { get { return m_Radius; } set { m_Radius = value; } }
         public float height { get { return m_Height; } set { m_Height = value; } }
-        public float baseOffset { get { return m_BaseOffset; } set { m_BaseOffset = value; } }
         public bool autoBraking { get { return m_AutoBraking; } set { m_AutoBraking = value; } }
         public bool updatePosition { get { return m_UpdatePosition; } set { m_UpdatePosition = value; } }
         public bool updateRotation { get { return m_UpdateRotation; } set { m_UpdateRotation = value; } }
         public int avoidancePriority { get { return m_AvoidancePriority; } set { m_AvoidancePriority = value; } }
         public int walkableMask { get { return m_WalkableMask; } set { m_WalkableMask = value; } }
-        public ObstacleAvoidanceType obstacleAvoidanceType { get { return m_ObstacleAvoidanceType; } set { m_ObstacleAvoidanceType = value; } }
 
         public bool hasPath { get { return mHasPath; } }
         public bool pathPending { get { return false; } }
         public NavMeshPathStatus pathStatus { get { return mStatus; } }
-        public bool isOnNavMesh { get { return enabled && gameObject.activeInHierarchy; } }
         public Vector3 velocity { get { return mVelocity; } }
 
         public Vector3 destination
         {
             get { return mDestination; }
             set { SetDestination(value); }
-        }
-
-        /// <summary>The agent's simulated position (the transform's, unless updatePosition is off).</summary>
-        public Vector3 nextPosition { get { return Position(); } }
-
-        public Vector3 steeringTarget { get { return mHasPath ? mCorners[mNext] : Position(); } }
-
-        public Vector3 desiredVelocity
-        {
-            get
-            {
-                if (!mHasPath || mStopped) return Vector3.zero;
-                Vector3 to = mCorners[mNext] - Position();
-                return to.sqrMagnitude > 1e-12f ? to.normalized * m_Speed : Vector3.zero;
-            }
         }
 
         /// <summary>Along the path when there is one; after arriving, the straight distance left to the destination.</summary>
@@ -252,15 +222,6 @@ namespace UnityEngine
         }
 
         public void Resume() { mStopped = false; }
-
-        public bool Warp(Vector3 newPosition)
-        {
-            mSimPosition = newPosition;
-            mSimValid = true;
-            transform.position = newPosition;
-            ResetPath();
-            return true;
-        }
 
         public void Move(Vector3 offset) { Place(Position() + offset); }
 

@@ -29,16 +29,11 @@ namespace UnityEngine
         public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
         public float startDelay { get { return m_StartDelay; } set { m_StartDelay = value; } }
         public float startLifetime { get { return m_StartLifetime; } set { m_StartLifetime = value; } }
-        public float startSpeed { get { return m_StartSpeed; } set { m_StartSpeed = value; } }
-        public float startSize { get { return m_StartSize; } set { m_StartSize = value; } }
         public Color startColor { get { return m_StartColor; } set { m_StartColor = value; } }
         public float emissionRate { get { return m_EmissionRate; } set { m_EmissionRate = value; } }
-        public bool enableEmission { get { return m_EnableEmission; } set { m_EnableEmission = value; } }
 
         public bool isPlaying { get { return mPlaying; } }
         public bool isPaused { get { return mPaused; } }
-        public bool isStopped { get { return !mPlaying && !mPaused; } }
-        public int particleCount { get { return mParticles.Count; } }
 
         /// <summary>The playback position within the duration, after the start delay.</summary>
         public float time

@@ -130,13 +130,7 @@ namespace UnityEngine
             m_StartColor = start;
             m_EndColor = end;
         }
-
-        internal int VertexCount { get { return m_Positions.Length; } }
         internal Vector3 Position(int index) { return m_Positions[index]; }
-        internal float StartWidth { get { return m_StartWidth; } }
-        internal float EndWidth { get { return m_EndWidth; } }
-        internal Color StartColor { get { return m_StartColor; } }
-        internal Color EndColor { get { return m_EndColor; } }
     }
 
     /// <summary>Shader.Find gives one Shader per name; there is no shader code.</summary>
@@ -226,18 +220,6 @@ namespace UnityEngine
             set { SetTexture("_MainTex", value); }
         }
 
-        public Vector2 mainTextureOffset
-        {
-            get { return GetTextureOffset("_MainTex"); }
-            set { SetTextureOffset("_MainTex", value); }
-        }
-
-        public bool HasProperty(string propertyName)
-        {
-            return mColors.ContainsKey(propertyName) || mFloats.ContainsKey(propertyName)
-                || mTextures.ContainsKey(propertyName) || mOffsets.ContainsKey(propertyName);
-        }
-
         public void SetColor(string propertyName, Color color) { Own(); mColors[propertyName] = color; }
 
         public Color GetColor(string propertyName)
@@ -293,8 +275,6 @@ namespace UnityEngine
         [SerializeField] float m_Intensity = 1f;
         [SerializeField] float m_Range = 10f;
         [SerializeField] Color m_Color = Color.white;
-
-        public float intensity { get { return m_Intensity; } set { m_Intensity = value; } }
         public float range { get { return m_Range; } set { m_Range = value; } }
         public Color color { get { return m_Color; } set { m_Color = value; } }
     }

@@ -44,12 +44,6 @@ namespace UnityEngine
             set { mVelocity = value; WakeUp(); }
         }
 
-        public Vector3 angularVelocity
-        {
-            get { return mAngularVelocity; }
-            set { mAngularVelocity = value; WakeUp(); }
-        }
-
         public float mass
         {
             get { return m_Mass; }

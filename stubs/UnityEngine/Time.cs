@@ -8,9 +8,6 @@ namespace UnityEngine
 
         public static float time { get { return sTime; } }
         public static float deltaTime { get { return sDeltaTime; } }
-        public static float fixedDeltaTime { get { return sDeltaTime; } set { } }
-        public static float timeSinceLevelLoad { get { return sTime; } }
-        public static float realtimeSinceStartup { get { return sRealtime; } }
         public static int frameCount { get { return sFrameCount; } }
 
         public static float timeScale

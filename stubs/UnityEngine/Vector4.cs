@@ -72,7 +72,6 @@ namespace UnityEngine
             return current + a / mag * maxDistanceDelta;
         }
         public static float Dot(Vector4 a, Vector4 b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
-        public static Vector4 Project(Vector4 a, Vector4 b) { float d = Dot(b, b); return d < Mathf.Epsilon ? zero : b * Dot(a, b) / d; }
         public static float Distance(Vector4 a, Vector4 b) { return Magnitude(a - b); }
         public static float Magnitude(Vector4 a) { return Mathf.Sqrt(Dot(a, a)); }
         public static float SqrMagnitude(Vector4 a) { return Dot(a, a); }
