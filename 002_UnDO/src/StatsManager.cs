@@ -36,16 +36,7 @@ public class StatsManager : MonoBehaviour
 		mLogger = PL.Prolog.AttachLogger(gameObject);
 	}
 
-	// Stats changed in this scene are kept when it unloads, and when the app is sent to the
-	// background, where it may be ended without notice.
-	void OnApplicationPause(bool pause)
-	{
-		if (pause)
-		{
-			SaveStats();
-		}
-	}
-
+	// Stats changed in this scene are kept when it unloads.
 	void OnDestroy()
 	{
 		SaveStats();

@@ -68,7 +68,6 @@ namespace UnityEngine
     public sealed class AnimationClip : Object
     {
         readonly List<AnimationEvent> mEvents = new List<AnimationEvent>();
-        float mFrameRate = 60f;
 
         public float length { get; set; }
         public WrapMode wrapMode { get; set; }

@@ -12,15 +12,6 @@ namespace UnityEngine
         PathInvalid = 2
     }
 
-    public enum ObstacleAvoidanceType
-    {
-        NoObstacleAvoidance = 0,
-        LowQualityObstacleAvoidance = 1,
-        MedQualityObstacleAvoidance = 2,
-        GoodQualityObstacleAvoidance = 3,
-        HighQualityObstacleAvoidance = 4
-    }
-
     public struct NavMeshHit
     {
         Vector3 m_Position;
@@ -107,13 +98,11 @@ namespace UnityEngine
         [SerializeField] float m_StoppingDistance;
         [SerializeField] float m_Radius = 0.5f;
         [SerializeField] float m_Height = 2f;
-        [SerializeField] float m_BaseOffset;
         [SerializeField] bool m_AutoBraking = true;
         [SerializeField] bool m_UpdatePosition = true;
         [SerializeField] bool m_UpdateRotation = true;
         [SerializeField] int m_AvoidancePriority = 50;
         [SerializeField] int m_WalkableMask = -1;
-        [SerializeField] ObstacleAvoidanceType m_ObstacleAvoidanceType = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
 
         Vector3[] mCorners;
         int mNext;

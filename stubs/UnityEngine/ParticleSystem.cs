@@ -14,8 +14,6 @@ namespace UnityEngine
         [SerializeField] bool m_PlayOnAwake = true;
         [SerializeField] float m_StartDelay;
         [SerializeField] float m_StartLifetime = 5f;
-        [SerializeField] float m_StartSpeed = 5f;
-        [SerializeField] float m_StartSize = 1f;
         [SerializeField] Color m_StartColor = Color.white;
         [SerializeField] float m_EmissionRate = 10f;
         [SerializeField] bool m_EnableEmission = true;

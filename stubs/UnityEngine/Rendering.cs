@@ -272,7 +272,6 @@ namespace UnityEngine
 
     public sealed class Light : Behaviour
     {
-        [SerializeField] float m_Intensity = 1f;
         [SerializeField] float m_Range = 10f;
         [SerializeField] Color m_Color = Color.white;
         public float range { get { return m_Range; } set { m_Range = value; } }
