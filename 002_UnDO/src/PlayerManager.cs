@@ -3,8 +3,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-
-
 using UnDO;
 
 /// <summary>
