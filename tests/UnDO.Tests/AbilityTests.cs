@@ -23,14 +23,6 @@ public class AbilityTests : GameTest
         EngineHost.Step();
     }
 
-    internal static void PressPowerAttack()
-    {
-        EngineHost.PressButton("Power Attack");
-        EngineHost.Step();
-        EngineHost.ReleaseButton("Power Attack");
-        EngineHost.Step();
-    }
-
     /// <summary>Humans as the game's prefab holds them: a marker for when they are targeted.</summary>
     internal static MissionScene.Mission Base()
     {
@@ -86,7 +78,7 @@ public class AbilityTests : GameTest
 
         Click(brain.transform.position + Vector3.up);
         Assert.True(brain.IsSelected());
-        PressPowerAttack();
+        TapButton("Power Attack");
         Assert.Equal(RtsControls.RtsState.WaitForSelect, manager.GetRtsControls().State);
 
         Click(human.transform.position + Vector3.up);
@@ -160,7 +152,7 @@ public class AbilityTests : GameTest
         RtsPlayerManager manager = mission.PlayerManager;
 
         Click(zombie.transform.position + Vector3.up);
-        PressPowerAttack();
+        TapButton("Power Attack");
         Assert.Equal(RtsControls.RtsState.WaitForSelect, manager.GetRtsControls().State);
         EngineHost.Step(2);
         GroundedTransform grounded = flesh.GetComponentInChildren<GroundedTransform>();
@@ -219,7 +211,7 @@ public class AbilityTests : GameTest
         EngineHost.Step(3);
 
         Click(tank.transform.position + Vector3.up);
-        PressPowerAttack();
+        TapButton("Power Attack");
         SpecialAbility smash = tank.CombatBehavior.GetSpecialAbility();
         Assert.True(smash.IsActive());
         Assert.Equal(near.MaxHealth, near.Health);
@@ -228,7 +220,7 @@ public class AbilityTests : GameTest
         Assert.Equal(far.MaxHealth, far.Health);
         Assert.Equal(tank.MaxHealth, tank.Health);
 
-        PressPowerAttack();
+        TapButton("Power Attack");
         Assert.Equal(near.MaxHealth - 30, near.Health);
         Assert.True(EngineHost.RunUntil(() => smash.IsReady(), 7f));
         Assert.Empty(EngineHost.Exceptions);

@@ -15,6 +15,15 @@ public abstract class GameTest : IDisposable
         EngineHost.Reset();
     }
 
+    /// <summary>Presses a named input button for one frame, as the player taps it.</summary>
+    protected static void TapButton(string name)
+    {
+        EngineHost.PressButton(name);
+        EngineHost.Step();
+        EngineHost.ReleaseButton(name);
+        EngineHost.Step();
+    }
+
     public void Dispose()
     {
         EngineHost.Reset();

@@ -52,14 +52,6 @@ public class MergeTests : GameTest
         return mission;
     }
 
-    internal static void SelectAll()
-    {
-        EngineHost.PressButton("Select All");
-        EngineHost.Step();
-        EngineHost.ReleaseButton("Select All");
-        EngineHost.Step();
-    }
-
     [Fact]
     public void ThreeSelectedZombiesMergeIntoASpeedZombie()
     {
@@ -69,7 +61,7 @@ public class MergeTests : GameTest
         EngineHost.Step(3);
         manager.addFlesh(150);
 
-        SelectAll();
+        TapButton("Select All");
         EngineHost.Send(button.gameObject, "OnClick", null);
         Assert.Equal(50, manager.getFlesh());
         Assert.Single(manager.GetRtsControls().GetSelectedUnits());
@@ -90,7 +82,7 @@ public class MergeTests : GameTest
         RtsPlayerManager manager = mission.PlayerManager;
         EngineHost.Step(3);
         manager.addFlesh(100);
-        SelectAll();
+        TapButton("Select All");
         EngineHost.Send(button.gameObject, "OnClick", null);
         Assert.Equal(0, manager.getFlesh());
         EngineHost.Run(0.5f);
@@ -125,7 +117,7 @@ public class MergeTests : GameTest
         popup.SetActive(true);
         Assert.True(button.GetComponent<UIButton>().isEnabled);
 
-        SelectAll();
+        TapButton("Select All");
         EngineHost.Send(button.gameObject, "OnClick", null);
         EngineHost.Step();
         Assert.False(handler.checkbox.value);

@@ -37,14 +37,6 @@ public class PcControlsTests : GameTest
         EngineHost.Run(0.3f);
     }
 
-    static void Press(string button)
-    {
-        EngineHost.PressButton(button);
-        EngineHost.Step();
-        EngineHost.ReleaseButton(button);
-        EngineHost.Step();
-    }
-
     void AssertSelected(params BaseCharacter[] units)
     {
         List<BaseCharacter> selected = controls.GetSelectedUnits();
@@ -107,7 +99,7 @@ public class PcControlsTests : GameTest
         BuildScene();
         zombies[2].UnitProfile.type = UnitProfile.UnitType.SpeedZombie;
 
-        Press("Select All");
+        TapButton("Select All");
         AssertSelected(zombies[0], zombies[1], zombies[2]);
         EngineHost.PressKey(KeyCode.LeftControl);
         Click(OnScreen(zombies[0]), 0);
@@ -167,16 +159,16 @@ public class PcControlsTests : GameTest
 
         // Center on Unit brings the rig back to the selected unit.
         controls.SelectUnit(zombies[2]);
-        Press("Center on Unit");
+        TapButton("Center on Unit");
         EngineHost.Run(2.5f);
         Assert.True(Vector3.Distance(controls.transform.position, zombies[2].transform.position) < 0.1f);
 
-        Press("Pause");
+        TapButton("Pause");
         Assert.True(pauseObj.activeSelf);
         float pausedAt = Time.time;
         EngineHost.Step(10);
         Assert.Equal(pausedAt, Time.time);
-        Press("Pause");
+        TapButton("Pause");
         Assert.False(pauseObj.activeSelf);
         EngineHost.Step();
         Assert.True(Time.time > pausedAt);

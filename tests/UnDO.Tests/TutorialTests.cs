@@ -198,14 +198,6 @@ public class TutorialTests : GameTest
         EngineHost.Step();
     }
 
-    static void SelectAll()
-    {
-        EngineHost.PressButton("Select All");
-        EngineHost.Step();
-        EngineHost.ReleaseButton("Select All");
-        EngineHost.Step();
-    }
-
     [Fact]
     public void TutorialLeadsFromTheIntroThroughEveryStepToThePoliceAndTheEnd()
     {
@@ -232,7 +224,7 @@ public class TutorialTests : GameTest
         Assert.True(t.moveZombieTutorialTrigger.GetComponent<BaseGoal>().IsActive);
 
         // The player walks patient zero into the marked place.
-        SelectAll();
+        TapButton("Select All");
         EngineHost.SetMousePosition(Camera.main.WorldToScreenPoint(t.moveZombieTutorialTrigger.transform.position));
         EngineHost.PressMouse(1);
         EngineHost.Step();
@@ -243,7 +235,7 @@ public class TutorialTests : GameTest
         // The victim rises; selecting both zombies ends that step, and the bathroom boy rises too.
         victim.Kill(new WeaponHit());
         Assert.True(EngineHost.RunUntil(() => t.newZombieTutorial.activeSelf, 10f));
-        SelectAll();
+        TapButton("Select All");
         Assert.False(t.newZombieTutorial.transform.Find("ButtonContinue").GetComponent<BoxCollider>().enabled);
         bathroomBoy.Kill(new WeaponHit());
         Assert.True(EngineHost.RunUntil(() => t.doubleClickIconTutorial.activeSelf, 10f));
