@@ -35,7 +35,7 @@ namespace UnityEngine
             Input.Clear();
             SetScreenSize(1024, 768);
             GUI.sClicks.Clear();
-            GUI.sClicked.Clear();
+            GUI.sClickedCount = 0;
             GUI.sTyping.Clear();
             GUI.sNextEvent = null;
             Resources.sUnloadCalls = 0;
@@ -180,9 +180,9 @@ namespace UnityEngine
         public static bool ClickGUI(string text)
         {
             GUI.sClicks.Add(text);
-            int before = GUI.sClicked.Count;
+            int before = GUI.sClickedCount;
             Step();
-            return GUI.sClicked.Count > before;
+            return GUI.sClickedCount > before;
         }
 
         /// <summary>Clicks, in the next frame, the index-th control (from 0, in drawing order) that has this text.</summary>

@@ -51,7 +51,7 @@ namespace UnityEngine
     {
         internal static readonly List<string> sClicks = new List<string>();
         internal static readonly Dictionary<string, string> sTyping = new Dictionary<string, string>();
-        internal static readonly List<string> sClicked = new List<string>();
+        internal static int sClickedCount;
         internal static readonly Dictionary<string, int> sSkips = new Dictionary<string, int>();   // controls with the text to pass over first
         internal static Event sNextEvent;
         static GUISkin sSkin;
@@ -91,7 +91,7 @@ namespace UnityEngine
                 return false;
             }
             sClicks.Remove(text);
-            sClicked.Add(text);
+            sClickedCount++;
             return true;
         }
 
