@@ -7,16 +7,6 @@ using UnityEngine;
 /// </summary>
 public class MainClickInterrupt
 {
-    /// <summary>
-    /// True while a selector that takes unit clicks waits, so the controls mark the targets.
-    /// </summary>
-    public bool showTargets;
-
-    /// <summary>
-    /// The layers of every waiting selector's Mask together.
-    /// </summary>
-    public LayerMask targetMask;
-
     private List<IUnitSelector> mSelectors = new List<IUnitSelector>();
 
     public int Count
@@ -36,6 +26,30 @@ public class MainClickInterrupt
                 }
             }
             return false;
+        }
+    }
+
+    /// <summary>
+    /// True while a selector that takes unit clicks waits, so the controls mark the targets.
+    /// </summary>
+    public bool showTargets
+    {
+        get { return HandlesUnitClicks; }
+    }
+
+    /// <summary>
+    /// The layers of every waiting selector's Mask together.
+    /// </summary>
+    public LayerMask targetMask
+    {
+        get
+        {
+            int mask = 0;
+            foreach (IUnitSelector selector in mSelectors)
+            {
+                mask |= selector.Mask.value;
+            }
+            return mask;
         }
     }
 
@@ -60,7 +74,6 @@ public class MainClickInterrupt
     public void RegisterGroup(List<IUnitSelector> selectors)
     {
         mSelectors = new List<IUnitSelector>(selectors);
-        UpdateTargets();
     }
 
     /// <summary>
@@ -122,7 +135,6 @@ public class MainClickInterrupt
     {
         List<IUnitSelector> cancelled = mSelectors;
         mSelectors = new List<IUnitSelector>();
-        UpdateTargets();
 
         foreach (IUnitSelector selector in cancelled)
         {
@@ -147,31 +159,9 @@ public class MainClickInterrupt
             }
         }
 
-        if (removed.Count == 0)
-        {
-            return;
-        }
-
-        UpdateTargets();
-
         foreach (IUnitSelector selector in removed)
         {
             selector.SelectCancelled();
         }
-    }
-
-    private void UpdateTargets()
-    {
-        int mask = 0;
-        showTargets = false;
-        foreach (IUnitSelector selector in mSelectors)
-        {
-            mask |= selector.Mask.value;
-            if (selector.HandlesUnitClicks)
-            {
-                showTargets = true;
-            }
-        }
-        targetMask = mask;
     }
 }
