@@ -70,7 +70,6 @@ public static class MissionScene
             agent.radius = 0.4f;
             agent.angularSpeed = 360f;
             agent.acceleration = 20f;
-            agent.stoppingDistance = 0.5f;
             agent.enabled = false;
 
             // The model: clips and their events, and the bones that weapons and effects look for.
@@ -91,6 +90,7 @@ public static class MissionScene
             BaseCharacter character = root.AddComponent<BaseCharacter>();
             character.Health = character.MaxHealth = health;
             character.decayTime = 3f;
+            character.targetedParticleSystemPrefab = EffectPrefab(name + "_targeted");
             SimpleLOD lod = root.AddComponent<SimpleLOD>();
             lod.lodModels = new GameObject[] { model };
             lod.lodDistances = new float[0];

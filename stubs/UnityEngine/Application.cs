@@ -24,7 +24,11 @@ namespace UnityEngine
         public static bool isEditor { get { return false; } }
         public static string loadedLevelName { get { return sLevelName; } }
         public static string persistentDataPath { get { return sDataPath; } }
-        public static void Quit() { sQuitCalled = true; }
+        public static void Quit()
+        {
+            sQuitCalled = true;
+            Engine.Quit();
+        }
         public static void OpenURL(string url) { sOpenedUrls.Add(url); }
     }
 

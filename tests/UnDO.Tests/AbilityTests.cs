@@ -23,15 +23,6 @@ public class AbilityTests : GameTest
         EngineHost.Step();
     }
 
-    /// <summary>Humans as the game's prefab holds them: a marker for when they are targeted.</summary>
-    internal static MissionScene.Mission Base()
-    {
-        MissionScene.Mission mission = MissionScene.BuildBase();
-        Edit(mission.HumanPrefab, h => h.GetComponent<BaseCharacter>().targetedParticleSystemPrefab =
-            MissionScene.EffectPrefab("target_marker"));
-        return mission;
-    }
-
     /// <summary>
     /// The brain zombie: a ranged eyeball attack from its Eye, a mind control weapon and the mind
     /// control ability; its ranged clip fires the eyeball attack through an animation event.
@@ -69,7 +60,7 @@ public class AbilityTests : GameTest
     [Fact]
     public void BrainZombieMindControlsTheHumanThePlayerPicks()
     {
-        MissionScene.Mission mission = Base();
+        MissionScene.Mission mission = MissionScene.BuildBase();
         BaseCharacter brain = MissionScene.Place(BrainZombiePrefab(), Vector3.zero, true);
         BaseCharacter human = MissionScene.Place(mission.HumanPrefab, new Vector3(2f, 0f, -12f), false);
         human.CombatAgent.aggro = CombatAgent.AggroLevel.IgnoreSensor;
@@ -141,7 +132,7 @@ public class AbilityTests : GameTest
     [Fact]
     public void PickedFleshIsMarkedOnTheGroundAndEaten()
     {
-        MissionScene.Mission mission = Base();
+        MissionScene.Mission mission = MissionScene.BuildBase();
         AddRagdoll(mission.HumanPrefab);
         BaseCharacter zombie = MissionScene.Place(CannibalPrefab(), Vector3.zero, true);
         BaseCharacter human = MissionScene.Place(mission.HumanPrefab, new Vector3(1f, 0f, -6f), false);
@@ -202,7 +193,7 @@ public class AbilityTests : GameTest
     [Fact]
     public void TankSmashHitsTheHumansAroundOnItsAnimationEvent()
     {
-        MissionScene.Mission mission = Base();
+        MissionScene.Mission mission = MissionScene.BuildBase();
         BaseCharacter tank = MissionScene.Place(TankZombiePrefab(), Vector3.zero, true);
         BaseCharacter near = MissionScene.Place(mission.HumanPrefab, new Vector3(3f, 0f, 0f), false);
         BaseCharacter far = MissionScene.Place(mission.HumanPrefab, new Vector3(-8f, 0f, -8f), false);
@@ -229,7 +220,7 @@ public class AbilityTests : GameTest
     [Fact]
     public void GrappleRushesAtItsEnemyOnceCloseAndSlowsInReach()
     {
-        MissionScene.Mission mission = Base();
+        MissionScene.Mission mission = MissionScene.BuildBase();
         GameObject prefab = MissionScene.UnitPrefab("grappler_unit", true, 100, 25);
         Edit(prefab, root =>
         {

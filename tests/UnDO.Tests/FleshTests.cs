@@ -77,7 +77,7 @@ public class FleshTests : GameTest
     [Fact]
     public void PlaceUnitButtonPutsACopWhereTheGroundIsClicked()
     {
-        MissionScene.Mission mission = AbilityTests.Base();
+        MissionScene.Mission mission = MissionScene.BuildBase();
         GameObject button = new GameObject("place_cop");
         button.layer = MissionScene.LayerUI;
         button.AddComponent<UISprite>().spriteName = "cop";

@@ -14,7 +14,6 @@ public class PcControlsTests : GameTest
     void BuildScene()
     {
         mission = MissionScene.BuildBase();
-        mission.HumanPrefab.GetComponent<BaseCharacter>().targetedParticleSystemPrefab = MissionScene.EffectPrefab("targeted");
         for (int i = 0; i < 3; i++)
             zombies.Add(MissionScene.Place(mission.ZombiePrefab, new Vector3(-3f + 3f * i, 0f, 0f), true));
         human = MissionScene.Place(mission.HumanPrefab, new Vector3(0f, 0f, -25f), false);

@@ -64,6 +64,11 @@ public class PropTests : GameTest
         Assert.Equal(10, human.Health);
         Assert.NotNull(Object.FindObjectOfType<ParticleSystem>());
         Assert.Empty(EngineHost.Exceptions);
+
+        // Quitting through the exit button shows the mesh leaves again.
+        EngineHost.Send(new GameObject("exit", typeof(ExitGameOnClick)), "OnClick", null);
+        Assert.True(tree.treeMeshLeaves.activeSelf);
+        Assert.False(tree.treeBillboardLeaves.activeSelf);
     }
 
     [Fact]

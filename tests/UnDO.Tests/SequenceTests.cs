@@ -20,8 +20,6 @@ public class SequenceTests : GameTest
     {
         MissionScene.Mission mission = MissionScene.BuildBase();
         BaseCharacter guard = MissionScene.Place(mission.HumanPrefab, new Vector3(0f, 0f, 20f), false);
-        // The patrol route ends on its points: the guard's agent keeps no stopping distance of its own.
-        guard.GetComponent<NavMeshAgent>().stoppingDistance = 0f;
         ScriptedSequence last = Step("patrol_2", new Vector3(10f, 0f, 30f), null);
         ScriptedSequence first = Step("patrol_1", new Vector3(10f, 0f, 20f), last);
         // At the last post the guard looks around: a clip of the guard's model.

@@ -33,7 +33,6 @@ public class TouchControlsTests : GameTest
         EngineHost.Platform = RuntimePlatform.IPhonePlayer;
         mission = MissionScene.BuildBase();
         mission.PlayerManager.rtsTouchPlayerPrefab = TouchPlayerPrefab();
-        mission.HumanPrefab.GetComponent<BaseCharacter>().targetedParticleSystemPrefab = MissionScene.EffectPrefab("targeted");
         for (int i = 0; i < 3; i++)
             zombies.Add(MissionScene.Place(mission.ZombiePrefab, new Vector3(-3f + 3f * i, 0f, 0f), true));
         human = MissionScene.Place(mission.HumanPrefab, new Vector3(0f, 0f, -25f), false);

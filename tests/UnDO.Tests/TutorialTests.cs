@@ -275,4 +275,12 @@ public class TutorialTests : GameTest
         Assert.True(mission.Result.Value);
         Assert.Empty(EngineHost.Exceptions);
     }
+
+    [Fact]
+    public void TutorialWithAnEmptyLinkLogsItsOneErrorAndDoesNotStart()
+    {
+        new GameObject("TutorialManager").AddComponent<TutorialManager>();
+        EngineHost.Run(1f);
+        Assert.IsType<UnassignedReferenceException>(Assert.Single(EngineHost.Exceptions));
+    }
 }
