@@ -28,6 +28,7 @@ public class AreaAffect : MonoBehaviour
     ParticleSystem explosionEffect;
 
     private bool running = true;
+    private float mDamageDue = 0f;
     public event Action ExplosionHappened;
 
 	void Start()
@@ -85,6 +86,7 @@ public class AreaAffect : MonoBehaviour
 	public void DoAreaAffect(float deltaTime)
 	{
 		Vector3 me = transform.position;
+		mDamageDue += damagePerSecond * deltaTime;
 
 		Collider[] targets = Physics.OverlapSphere(me, damageRadius, layerMask);
 		//iterate over all targets in range
@@ -103,9 +105,10 @@ public class AreaAffect : MonoBehaviour
                 if (CheckForObstruction(targetBase.transform))
                     continue;
 
-                // Floor per tick: 5 dps at 0.25 s gives floor(1.25) = 1, so only 4 per second. At
-                // 0.1 s it gives 0, the warning fires, and the hit is still sent.
-                int damage = Mathf.FloorToInt(damagePerSecond * deltaTime);
+                // Whole points per tick, the fraction carried to the next: 5 dps at 0.25 s gives
+                // 1, 1, 1, 2. At 0.1 s every other tick gives 0, the warning fires, and the hit is
+                // still sent.
+                int damage = Mathf.FloorToInt(mDamageDue);
                 if (damage < 1)
                 {
                     Debug.LogWarning("AreaAffect: damage too low.  damagePerSecond/pollFrequency must be >= 1 ");
@@ -118,6 +121,7 @@ public class AreaAffect : MonoBehaviour
                 targetBase.DoDamage(hit);
 			}
 		}
+		mDamageDue -= Mathf.FloorToInt(mDamageDue);
 	}
 
     public void Explode()

@@ -63,6 +63,15 @@ public class BaseEquipable : MonoBehaviour
         SetAttachment(lod);
     }
 
+    void OnDestroy()
+    {
+        SimpleLOD simpleLod = owner != null ? owner.GetComponent<SimpleLOD>() : null;
+        if (simpleLod != null)
+        {
+            simpleLod.LodChanged -= OnLodChanged;
+        }
+    }
+
 
     void SetAttachment(SimpleLOD lod)
     {

@@ -32,7 +32,7 @@ public class LauncherWeapon : RangedWeapon
         // Sets the direction to rise at angle a over the horizontal distance.
         target.y = dist * tan_a;
         // Corrects the range for the height difference.
-        dist += height / tan_a;
+        dist = dist * dist * tan_a / (dist * tan_a - height);
 
         // Range formula R = v²·sin(2a)/g, solved for v. Example: 45°, range 10, gravity 9.81 gives
         // a speed of about 9.9.

@@ -6,9 +6,14 @@ public class Projectile : MonoBehaviour
     public ParticleSystem collisionEffectPrefab;
     public AudioClip collisionSound;
 	public BaseCharacter owner;
+    bool mHasCollided = false;
 
     void OnCollisionEnter(Collision collision)
     {
+        if (mHasCollided)
+            return;
+        mHasCollided = true;
+
         // Effects spawn at the projectile's own position, not at the collision contact point.
         Vector3 contact = transform.position;
 
@@ -35,8 +40,8 @@ public class Projectile : MonoBehaviour
                 collisionSound, transform.position, false);
         }
 
-        // The 0.75 s delay keeps the object alive for a moment, and a further collision in that
-        // time spawns the effects again.
+        // The 0.75 s delay keeps the object alive for a moment; only the first collision spawns
+        // the effects.
         Destroy(gameObject, 0.75f);
     }
 }

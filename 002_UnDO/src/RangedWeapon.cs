@@ -12,7 +12,7 @@ public class RangedWeapon : BaseWeapon
 	public GameObject hitEffectCritical;
 	public GameObject concreteHitEffect;
 	/// <summary>
-	/// -1 selects every layer.
+	/// -1 selects every layer; shots always pass the IgnoreBullets layer.
 	/// </summary>
 	public LayerMask layerMask = -1;
 	
@@ -37,7 +37,7 @@ public class RangedWeapon : BaseWeapon
 	{
 		base.OnStart();
 		_combatBehavior = owner.GetComponent<CombatBehavior>();
-		layerMask |= GameUtil.LayerIgnoreBulletsMask;
+		layerMask &= ~GameUtil.LayerIgnoreBulletsMask;
 		
 		Initialize();
 	}

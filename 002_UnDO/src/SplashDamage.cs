@@ -3,7 +3,8 @@ using UnDO;
 using System.Collections.Generic;
 
 /// <summary>
-/// Damages every BaseCharacter within radius on layerMask, then destroys its own object.
+/// Damages every BaseCharacter within radius on layerMask but the one to ignore, then destroys its
+/// own object once its particle effect has played.
 /// </summary>
 public class SplashDamage : MonoBehaviour
 {
@@ -25,6 +26,9 @@ public class SplashDamage : MonoBehaviour
 
 		foreach(BaseCharacter target in targets)
 		{
+			if(target == ignoreTarget)
+				continue;
+			
 			// The hit has no weapon; every target caught is crippled and stunned for stunSeconds.
 			WeaponHit hit = new WeaponHit((int)damage, null, target, owner);
 			hit.IsCrippling = true;
@@ -53,6 +57,6 @@ public class SplashDamage : MonoBehaviour
 			mParticleSystem.Play();
 		}
 		
-		Destroy(gameObject);
+		Destroy(gameObject, null != mParticleSystem ? mParticleSystem.duration + mParticleSystem.startLifetime : 0f);
 	}
 }

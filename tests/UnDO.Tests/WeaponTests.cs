@@ -73,6 +73,9 @@ public class WeaponTests : GameTest
         List<WeaponHit> hits = new List<WeaponHit>();
         List<float> times = new List<float>();
         BaseCharacter zombie = Target(mission, hits, times);
+        GameObject hedge = new GameObject("hedge");   // in the line of fire, on the layer shots pass
+        hedge.layer = MissionScene.LayerIgnoreBullets;
+        hedge.AddComponent<BoxCollider>().center = new Vector3(0f, 0f, 3f);
         BaseCharacter soldier = MissionScene.Place(gun.transform.root.gameObject, new Vector3(0f, 0f, 6f), false);
         BaseWeapon soldierGun = soldier.CombatBehavior.GetActiveWeapon();
 
@@ -89,8 +92,10 @@ public class WeaponTests : GameTest
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    [Fact]
-    public void LaunchedProjectileLeavesAnAreaThatHurtsWhatItReaches()
+    [Theory]
+    [InlineData(0f)]
+    [InlineData(5f)]
+    public void LaunchedProjectileLeavesAnAreaThatHurtsWhatItReaches(float roof)
     {
         MissionScene.Mission mission = MissionScene.BuildBase();
         // The baked nav mesh lies a little above the ground's collider.
@@ -118,7 +123,7 @@ public class WeaponTests : GameTest
         List<WeaponHit> hits = new List<WeaponHit>();
         List<float> times = new List<float>();
         BaseCharacter zombie = Target(mission, hits, times);
-        BaseCharacter grenadier = MissionScene.Place(launcher.transform.root.gameObject, new Vector3(0f, 0f, 8f), false);
+        BaseCharacter grenadier = MissionScene.Place(launcher.transform.root.gameObject, new Vector3(0f, roof, 8f), false);
 
         Assert.True(EngineHost.RunUntil(() => hits.Count == 1, 4f));
         Assert.Equal(20, hits[0].Damage);
@@ -129,6 +134,27 @@ public class WeaponTests : GameTest
         Assert.Equal(3, hits.Count);
         Assert.All(hits.GetRange(1, 2), hit => Assert.Equal(4, hit.Damage));
         Assert.Equal(100 - 20 - 2 * 4, zombie.Health);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void SplashDamageSparesTheTargetToIgnoreAndPlaysItsEffect()
+    {
+        MissionScene.Mission mission = MissionScene.BuildBase();
+        BaseCharacter spared = MissionScene.Place(mission.ZombiePrefab, Vector3.zero, true);
+        BaseCharacter hurt = MissionScene.Place(mission.ZombiePrefab, new Vector3(1f, 0f, 0f), true);
+        SplashDamage splash = new GameObject("splash").AddComponent<SplashDamage>();
+        ParticleSystem effect = splash.gameObject.AddComponent<ParticleSystem>();
+        splash.layerMask = 1 << MissionScene.LayerZombies;
+        splash.radius = 3f;
+        splash.damage = 30f;
+        EngineHost.Step();
+
+        splash.DoDamage(spared, Vector3.zero);
+        EngineHost.Step();
+        Assert.Equal(100, spared.Health);
+        Assert.Equal(100 - 30, hurt.Health);
+        Assert.True(effect != null && effect.isPlaying);
         Assert.Empty(EngineHost.Exceptions);
     }
 

@@ -58,11 +58,11 @@ namespace UnDO
         /// </summary>
         protected virtual void Initialize()
         {
-            _clipRemaining = clipSize;
             if (ammo != -1 && ammo < clipSize)
             {
                 clipSize = ammo;
             }
+            _clipRemaining = clipSize;
         }
 
         /// <summary>
