@@ -80,7 +80,7 @@ public class BrainEyeballWeapon : UnDO.BaseWeapon
 
         // The effects are parented to their origin and destination so they follow the moving
         // bodies.
-        if (_orbDestination && orbOriginEffect != null && orbDestinationEffect != null)
+        if (_orbOrigin && _orbDestination && orbOriginEffect != null && orbDestinationEffect != null)
         {
             GameObject orb = PlayWeaponFX(orbOriginEffect, _orbOrigin.position, Quaternion.identity, false);
             orb.transform.parent = _orbOrigin;
@@ -89,7 +89,7 @@ public class BrainEyeballWeapon : UnDO.BaseWeapon
         }
         else
         {
-            Debug.LogWarning("BrainEyeballWeapon: orbDestination doesn't exist, or couldn't find orbOriginEffect or orbDestinationEffect.");
+            Debug.LogWarning("BrainEyeballWeapon: orbOrigin or orbDestination doesn't exist, or couldn't find orbOriginEffect or orbDestinationEffect.");
         }
 
         // Damage is handed to the owner's CombatBehavior even when the effects could not be

@@ -31,18 +31,23 @@ public class GrappleWeapon : MeleeWeapon
             _isActive = true;
             _target = target;
 
+            // Only one rush runs at a time, so none saves another's boosted speed as the original.
+            StopAllCoroutines();
             StartCoroutine(WaitForTarget());
         }
     }
 
     private IEnumerator WaitForTarget()
     {
-        // Polls every 0.1 s until the target is within rushRange, 4 by default.
-        while (Vector3.Distance(owner.transform.position, _target.transform.position) > rushRange)
+        // Polls every 0.1 s until the target is within rushRange, 4 by default, unless the attack
+        // ends or the target is gone first.
+        while (_isActive && _target && Vector3.Distance(owner.transform.position, _target.transform.position) > rushRange)
         {
 
             yield return new WaitForSeconds(0.1f);
         }
+        if (!_isActive || !_target)
+            yield break;
 
         originalSpeed = owner.CombatAgent.PathBehavior.NavAgent.speed;
 
@@ -51,7 +56,7 @@ public class GrappleWeapon : MeleeWeapon
         owner.CombatAgent.PathBehavior.NavAgent.speed = owner.CombatAgent.PathBehavior.runSpeed * rushSpeedFactor;
 
         float deadline = Time.time + rushActiveTime;
-        while (_isActive && Time.time < deadline && owner.CombatBehavior.GetEnemy() == _target && Vector3.Distance(owner.transform.position, _target.transform.position) > range)
+        while (_isActive && _target && Time.time < deadline && owner.CombatBehavior.GetEnemy() == _target && Vector3.Distance(owner.transform.position, _target.transform.position) > range)
         {
             Debug.Log("Waiting");
             yield return new WaitForSeconds(0.1f);

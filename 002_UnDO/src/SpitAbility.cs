@@ -40,8 +40,8 @@ public class SpitAbility : SpecialAbility, IUnitSelector
 	{
 		// Still ready while waiting for a click, so activating again just requests selection
 		// again.
-		return abilityState == AbilityState.Inactive ||
-			abilityState == AbilityState.WaitForTarget;
+		return enabled && (abilityState == AbilityState.Inactive ||
+			abilityState == AbilityState.WaitForTarget);
 	}
 
 	public override bool Activate()

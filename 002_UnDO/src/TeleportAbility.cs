@@ -52,6 +52,8 @@ public class TeleportAbility : SpecialAbility, IUnitSelector
 	public bool GroundSelected(Vector3 ground)
 	{
 		Debug.Log("ground=" + ground);
+		if (Vector3.Distance(owner.transform.position, ground) > maxTeleportDistance)
+			return false;
 		if (effectPrefab!= null)
 		{
             // Spawned at the position before the move, so the effect marks the departure point.

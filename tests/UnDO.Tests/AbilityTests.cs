@@ -83,6 +83,21 @@ public class AbilityTests : GameTest
         Assert.Empty(EngineHost.Exceptions);
     }
 
+    [Fact]
+    public void EyeballHurtsFromAModelWithoutAnEye()
+    {
+        MissionScene.Mission mission = MissionScene.BuildBase();
+        GameObject prefab = BrainZombiePrefab();
+        Edit(prefab, root => UnityEngine.Object.DestroyImmediate(
+            root.GetComponentInChildren<Animation>().transform.Find("Eye").gameObject));
+        MissionScene.Place(prefab, Vector3.zero, true);
+        BaseCharacter human = MissionScene.Place(mission.HumanPrefab, new Vector3(0f, 0f, 6f), false);
+        human.CombatAgent.aggro = CombatAgent.AggroLevel.IgnoreSensor;
+
+        Assert.True(EngineHost.RunUntil(() => human.Health < human.MaxHealth, 5f));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
     /// <summary>
     /// A human whose ragdoll lies ready under it, so that a crippling death leaves a flesh remnant
     /// on its hips.
@@ -217,10 +232,9 @@ public class AbilityTests : GameTest
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    [Fact]
-    public void GrappleRushesAtItsEnemyOnceCloseAndSlowsInReach()
+    /// <summary>A zombie whose claws are a grapple that rushes from 4 away and strikes at 1.5.</summary>
+    internal static GameObject GrapplerPrefab()
     {
-        MissionScene.Mission mission = MissionScene.BuildBase();
         GameObject prefab = MissionScene.UnitPrefab("grappler_unit", true, 100, 25);
         Edit(prefab, root =>
         {
@@ -232,7 +246,14 @@ public class AbilityTests : GameTest
             grapple.rushRange = 4f;
             root.GetComponent<CombatBehavior>().weapons = new List<BaseWeapon> { grapple };
         });
-        BaseCharacter grappler = MissionScene.Place(prefab, Vector3.zero, true);
+        return prefab;
+    }
+
+    [Fact]
+    public void GrappleRushesAtItsEnemyOnceCloseAndSlowsInReach()
+    {
+        MissionScene.Mission mission = MissionScene.BuildBase();
+        BaseCharacter grappler = MissionScene.Place(GrapplerPrefab(), Vector3.zero, true);
         BaseCharacter human = MissionScene.Place(mission.HumanPrefab, new Vector3(0f, 0f, 10f), false);
         human.CombatAgent.aggro = CombatAgent.AggroLevel.IgnoreSensor;
         NavMeshAgent agent = grappler.CombatAgent.PathBehavior.NavAgent;
@@ -244,6 +265,54 @@ public class AbilityTests : GameTest
         Assert.InRange(Vector3.Distance(grappler.transform.position, human.transform.position), 1.5f, 4.2f);
         Assert.True(EngineHost.RunUntil(() => human.Health < human.MaxHealth, 5f));
         Assert.True(EngineHost.RunUntil(() => agent.speed == runSpeed, 2.2f));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void GrappleRetargetedBeforeItsRushGoesBackToRunSpeed()
+    {
+        MissionScene.Mission mission = MissionScene.BuildBase();
+        BaseCharacter grappler = MissionScene.Place(GrapplerPrefab(), Vector3.zero, true);
+        BaseCharacter first = MissionScene.Place(mission.HumanPrefab, new Vector3(0f, 0f, 10f), false);
+        BaseCharacter second = MissionScene.Place(mission.HumanPrefab, new Vector3(2f, 0f, 10f), false);
+        first.CombatAgent.aggro = second.CombatAgent.aggro = CombatAgent.AggroLevel.IgnoreSensor;
+        NavMeshAgent agent = grappler.CombatAgent.PathBehavior.NavAgent;
+        float runSpeed = grappler.CombatAgent.PathBehavior.runSpeed;
+
+        EngineHost.Step(3);
+        grappler.CombatBehavior.SetEnemy(first);
+        EngineHost.Run(0.5f);
+        grappler.CombatBehavior.SetEnemy(second);
+        Assert.True(EngineHost.RunUntil(() => agent.speed > runSpeed, 5f));
+        Assert.True(EngineHost.RunUntil(() => agent.speed == runSpeed, 2.5f));
+        EngineHost.Run(1f);
+        Assert.Equal(runSpeed, agent.speed);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void TeleportGoesOnlyWithinItsDistance()
+    {
+        MissionScene.Mission mission = MissionScene.BuildBase();
+        Edit(mission.ZombiePrefab, root =>
+        {
+            TeleportAbility teleport = MissionScene.Child(root.transform.Find("weapons").gameObject, "teleport").AddComponent<TeleportAbility>();
+            root.GetComponent<CombatBehavior>().specialAbilities = new List<SpecialAbility> { teleport };
+        });
+        BaseCharacter zombie = MissionScene.Place(mission.ZombiePrefab, Vector3.zero, true);
+        EngineHost.Step(3);
+        RtsControls controls = mission.PlayerManager.GetRtsControls();
+
+        Click(zombie.transform.position + Vector3.up);
+        TapButton("Power Attack");
+        Assert.Equal(RtsControls.RtsState.WaitForSelect, controls.State);
+        Click(new Vector3(0f, 0f, 15f));
+        Assert.Equal(RtsControls.RtsState.WaitForSelect, controls.State);
+        Assert.True(zombie.transform.position.z < 1f);
+
+        Click(new Vector3(0f, 0f, 8f));
+        Assert.Equal(RtsControls.RtsState.Default, controls.State);
+        Assert.True(zombie.transform.position.z > 7f);
         Assert.Empty(EngineHost.Exceptions);
     }
 }
