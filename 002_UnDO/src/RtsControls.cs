@@ -413,7 +413,7 @@ public abstract class RtsControls : MonoBehaviour {
         for (int i = units.Count - 1; i >= 0; i--) {
             BaseCharacter unit = units[i];
             if (unit == null) {
-                mLogger.Warn("SelectAll: Controlled zombie " + unit.ToString() + " was null, removing");
+                mLogger.Warn("SelectAll: Controlled zombie " + unit + " was null, removing");
                 playerManager.RemoveControlledZombie(unit);
             } else if (unit.IsAlive && unit.GetComponent<UnitProfile>() && unit.GetComponent<UnitProfile>().type == unitType) {
                 SelectUnit(unit);
@@ -428,7 +428,7 @@ public abstract class RtsControls : MonoBehaviour {
         for (int i = units.Count-1; i >= 0; i--) {
             BaseCharacter unit = units[i];
             if (unit == null) {
-                mLogger.Warn("SelectAll: Controlled zombie " + unit.ToString() + " was null, removing");
+                mLogger.Warn("SelectAll: Controlled zombie " + unit + " was null, removing");
                 playerManager.RemoveControlledZombie(unit);
             } else if (unit.IsAlive) {
                 SelectUnit(unit);

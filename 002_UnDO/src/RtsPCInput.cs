@@ -375,7 +375,7 @@ public class RtsPCInput : RtsControls
         }
         else if( Input.GetMouseButtonDown(press) )
         {
-            if( !IsInHud( GetScreenPosition() ) )
+            if( !IsInHud( GetScreenPoint() ) )
             {
                 OnSpawnZombie( GetScreenPoint() );
             }

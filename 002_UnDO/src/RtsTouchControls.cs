@@ -81,7 +81,11 @@ public class RtsTouchControls : RtsControls {
         dragRecognizer.OnGesture += HandleDragGesture;
         longPressRecognizer.OnGesture += HandleLongPressGesture;
 
-        LockCameraControls(_isCameraLocked);
+        // The camera handlers are attached after Awake but detached after OnDisable, which keeps the
+        // lock, so they are detached first and the kept lock is then applied.
+        bool camLocked = _isCameraLocked;
+        LockCameraControls(true);
+        LockCameraControls(camLocked);
     }
 
     void HandleDragGesture(DragGesture gesture)
@@ -129,6 +133,9 @@ public class RtsTouchControls : RtsControls {
 
         if (gesture.State == GestureRecognitionState.Started)
         {
+            // A new pan ends the glide of the last one.
+            StopCoroutine("CameraMomentum");
+            momentumDelta = Vector2.zero;
             if (mCameraState == CameraState.Default)
             {
                 mCameraState = CameraState.Panning;
@@ -136,7 +143,10 @@ public class RtsTouchControls : RtsControls {
         }
         else if (gesture.State == GestureRecognitionState.InProgress)
         {
-            Pan(gesture.Position, gesture.DeltaMove);
+            if (mCameraState == CameraState.Panning)
+            {
+                Pan(gesture.Position, gesture.DeltaMove);
+            }
         }
         else
         {
@@ -303,13 +313,13 @@ public class RtsTouchControls : RtsControls {
             mCameraState = CameraState.Default;
         }
 
-        StartCoroutine(CameraMomentum());
+        StartCoroutine("CameraMomentum");
     }
 
     /// <summary>
     /// Each step of about 0.02 s moves by the last delta and then shrinks it by momentumMultiplier
     /// * deltaTime. With 2.5 and 0.02 that is 5% per step. The glide stops after momentumDuration
-    /// seconds or once below momentumCutoff.
+    /// seconds or once both axes are below momentumCutoff.
     /// </summary>
     IEnumerator CameraMomentum()
     {
@@ -326,7 +336,7 @@ public class RtsTouchControls : RtsControls {
             momentumDelta -= momentumDelta * momentumMultiplier * Time.deltaTime;
 
             if (momentumStartTime + momentumDuration < Time.time) momentumDelta = Vector2.zero;
-            if (Mathf.Abs(momentumDelta.x) < momentumCutoff || Mathf.Abs(momentumDelta.y) < momentumCutoff) momentumDelta = Vector2.zero;
+            if (Mathf.Abs(momentumDelta.x) < momentumCutoff && Mathf.Abs(momentumDelta.y) < momentumCutoff) momentumDelta = Vector2.zero;
         }
     }
 
@@ -471,7 +481,7 @@ public class RtsTouchControls : RtsControls {
         // Clearing the delta ends any running CameraMomentum loop so it cannot fight the seek.
         momentumDelta = Vector2.zero;
 
-        if (IsInHud(fingerPos))
+        if (IsInHud(fingerPos) && mLastSelectedHudUnit != null)
         {
             Debug.Log("OnTwoFingerTap: mCurrentUnit = " + mLastSelectedHudUnit);
 

@@ -116,10 +116,16 @@ public class TouchControlsTests : GameTest
         PinchRecognizer pinch = Recognizer<PinchRecognizer>(0);
         TwistRecognizer twist = Recognizer<TwistRecognizer>(0);
 
-        // Two fingers dragging right move the ground with them: the rig, facing -z, goes to +x.
+        // Two fingers dragging right move the ground with them: the rig, facing -z, goes to +x,
+        // and keeps gliding after release. Disabling and enabling the controls keeps the gestures.
+        controls.enabled = false;
+        controls.enabled = true;
         Drag(Recognizer<DragRecognizer>(1), new Vector2(400f, 300f), new Vector2(500f, 300f));
         Assert.True(controls.transform.position.x > 0.5f);
         Assert.Equal(1, pans);
+        float released = controls.transform.position.x;
+        EngineHost.Run(0.5f);
+        Assert.True(controls.transform.position.x > released + 0.5f);
 
         controls.LockCameraControls(true);
         Raise(pinch, new PinchGesture { Delta = 50f });
@@ -135,7 +141,7 @@ public class TouchControlsTests : GameTest
         Assert.Equal(210f, controls.transform.eulerAngles.y, 0);
         Assert.Equal(1, turns);
 
-        // A two-finger tap on the HUD brings the rig over the unit whose icon was tapped last.
+        // A two-finger tap on the HUD brings the rig over the unit whose icon was tapped last, if any.
         GameObject hudCamera = new GameObject("HUDCamera");
         hudCamera.transform.position = new Vector3(1000f, 0f, 0f);
         hudCamera.AddComponent<Camera>().orthographic = true;
@@ -143,10 +149,11 @@ public class TouchControlsTests : GameTest
         iconBar.layer = MissionScene.LayerUI;
         iconBar.transform.position = new Vector3(1000f, -4.5f, 10f);
         iconBar.AddComponent<BoxCollider>().size = new Vector3(14f, 1f, 1f);
-        EngineHost.Send(mission.PlayerManager.GetComponentsInChildren<UnitIconHandler>()[2].gameObject, "OnClick", null);
-        BaseCharacter iconUnit = controls.GetSelectedUnits()[0];
         TapGesture tap = new TapGesture { State = GestureRecognitionState.Recognized, Position = new Vector2(512f, 20f) };
         tap.Fingers = new FingerGestures.FingerList(new FingerGestures.Finger(0, tap.Position), new FingerGestures.Finger(1, tap.Position + Vector2.right * 30f));
+        Recognizer<TapRecognizer>(0).Raise(tap);
+        EngineHost.Send(mission.PlayerManager.GetComponentsInChildren<UnitIconHandler>()[2].gameObject, "OnClick", null);
+        BaseCharacter iconUnit = controls.GetSelectedUnits()[0];
         Recognizer<TapRecognizer>(0).Raise(tap);
         EngineHost.Run(2.5f);
         Assert.True(Vector3.Distance(controls.transform.position, iconUnit.transform.position) < 0.1f);

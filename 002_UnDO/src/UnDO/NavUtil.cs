@@ -28,16 +28,16 @@ namespace UnDO {
         }
 
         /// <summary>
-        /// Sums squared segment lengths, which is not the squared path length: segments 3 and 4
-        /// give 9 + 16 = 25, not 49. Fewer than two corners gives 0.
+        /// The squared path length: segments 3 and 4 give (3 + 4)^2 = 49. Fewer than two corners
+        /// gives 0.
         /// </summary>
         public static float GetPathLengthSqr(NavMeshPath path) {
             float dist = 0.0f;
             for (int i = 0; i < path.corners.Length - 1; ++i) {
                 Vector3 diff = path.corners[i + 1] - path.corners[i];
-                dist += diff.sqrMagnitude;
+                dist += diff.magnitude;
             }
-            return dist;
+            return dist * dist;
         }
 
         public static float GetPathDistSqr(NavMeshAgent agent, Vector3 destination) {
