@@ -47,7 +47,7 @@ public class ActionOnEvent : MonoBehaviour {
 		if(audioSource == null){
 			if(audio != null){
 				audioSource = audio;
-			}else if(transform.parent.audio != null){
+			}else if(transform.parent != null && transform.parent.audio != null){
 				audioSource = transform.parent.audio;
 			}
 		}

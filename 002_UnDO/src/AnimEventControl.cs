@@ -99,12 +99,12 @@ public class AnimEventControl : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Null when the active weapon is not a MeleeWeapon.
+	/// Null when the active weapon is not a MeleeWeapon or the parent has no CombatBehavior.
 	/// </summary>
 	private MeleeWeapon GetMeleeWeapon()
 	{
 		CombatBehavior cb = transform.parent.GetComponent<CombatBehavior>();
-		return cb.GetActiveWeapon() as MeleeWeapon;
+		return cb != null ? cb.GetActiveWeapon() as MeleeWeapon : null;
 	}
 
 	public void StartMeleeTracer()
@@ -128,7 +128,7 @@ public class AnimEventControl : MonoBehaviour {
 			eyeballWeapon.EyeballAttack();
 		} else {
 			// A MindControlWeapon has no eyeball attack, so the generic attack runs instead.
-			if (cb.GetActiveWeapon() as MindControlWeapon) {
+			if (cb != null && cb.GetActiveWeapon() as MindControlWeapon) {
 				cb.DoAttack();
 			} else {
 				mLogger.Warn("AnimEventControl: couldn't find BrainEyeballWeapon.");
@@ -153,12 +153,16 @@ public class AnimEventControl : MonoBehaviour {
 	
 	public void DoFootstepL()
 	{
-		mSound.PlayFootstep(true);
+		if (mSound != null) {
+			mSound.PlayFootstep(true);
+		}
 	}
 	
 	public void DoFootstepR()
 	{
-		mSound.PlayFootstep(false);
+		if (mSound != null) {
+			mSound.PlayFootstep(false);
+		}
 	}
 	
 	public void PlaySingleSoundOnParent(AudioClip clip)

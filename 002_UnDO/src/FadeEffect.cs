@@ -31,14 +31,15 @@ public class FadeEffect : MonoBehaviour {
     {
         float startAlpha = renderer.material.color.a;
         float t = 0;
+        float startTime = Time.time;
 
         while (Application.isPlaying == true)
         {
             // Each step waits at least one frame. At 1000 it is effectively one step per frame.
             yield return new WaitForSeconds(1 / frequency);
-            // Timer 2 at 50 fps adds 0.01 per step. Lerp clamps t to 1, so alpha reaches endAlpha
-            // exactly and the loop ends.
-            t += Time.deltaTime * (1 / timer);
+            // t is the share of the timer passed, whatever the steps' length: timer 2 gives 0.5
+            // one second in. Lerp clamps t to 1, so alpha reaches endAlpha exactly and the loop ends.
+            t = (Time.time - startTime) / timer;
 
             Color currentColor = renderer.material.color;
             float newAlpha = Mathf.Lerp(startAlpha, endAlpha, t);

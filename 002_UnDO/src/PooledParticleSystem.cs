@@ -17,7 +17,7 @@ public class PooledParticleSystem : MonoBehaviour {
             pool.Add(GetComponent<ParticleSystem>());
         } else {
             Debug.Log("No pool associated with PooledParticleSystem.  Deleteing object");
-            Destroy(this);
+            Destroy(gameObject);
         }
     }
 }

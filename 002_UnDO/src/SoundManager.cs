@@ -32,6 +32,7 @@ public class SoundManager : MonoBehaviour
 	private float currentSongVolume = 1f;
 	private float timeOfLastFadeInEvent;
 	private List<float> streamingSongRequestQueue = new List<float>();
+	private Dictionary<AudioSource, float> mOwnVolumes = new Dictionary<AudioSource, float>();
 	private PL.Prolog mLogger;
 
 	public static SoundManager Instance
@@ -172,7 +173,7 @@ public class SoundManager : MonoBehaviour
 
 	public AudioSource CreateAudioSourceAtPosition(GameObject prefab, Vector3 position, bool autoDestruct = true)
 	{
-		if (this.soundAtPositionPrefab != null)
+		if (prefab != null)
 		{
 			GameObject gameObject = UnityEngine.Object.Instantiate(prefab, position, Quaternion.identity) as GameObject;
 			gameObject.transform.parent = mSoundAtPositionPrefab_Parent;
@@ -201,13 +202,13 @@ public class SoundManager : MonoBehaviour
 	{
 		if (source != null && sound != null)
 		{
-			// The source's own volume is put back after Play, so repeated calls do not compound
-			// the options factor.
-			float volume = source.volume;
+			// The options factor stays on while the clip plays. The source's own volume is put back
+			// once it stops, so repeated calls do not compound the factor.
+			float volume = this.OwnVolume(source);
 			source.clip = sound;
-			source.volume = source.volume * this.mOptionsMusicVolume;
+			source.volume = volume * this.mOptionsMusicVolume;
 			source.Play();
-			source.volume = volume;
+			base.StartCoroutine(this.RestoreVolume(source, volume));
 		}
 		else
 		{
@@ -244,15 +245,43 @@ public class SoundManager : MonoBehaviour
 		if (sounds[num] != null)
 		{
 			AudioClip audioClip = sounds[num];
-			float volume = source.volume;
-			source.volume = source.volume * this.mOptionsMusicVolume;
+			float volume = this.OwnVolume(source);
+			source.volume = volume * this.mOptionsMusicVolume;
 			source.clip = audioClip;
 			source.Play();
-			source.volume = volume;
+			base.StartCoroutine(this.RestoreVolume(source, volume));
 			return audioClip;
 		}
 		mLogger.Debug("SoundManager: PlayRandomAudioClip: Sound clip missing!");
 		return null;
+	}
+
+	/// <summary>
+	/// While an earlier play still holds the options factor on the source, its volume from before
+	/// that play; a volume the caller has set since is taken as it is.
+	/// </summary>
+	private float OwnVolume(AudioSource source)
+	{
+		float volume;
+		if (this.mOwnVolumes.TryGetValue(source, out volume) && source.volume == volume * this.mOptionsMusicVolume)
+		{
+			return volume;
+		}
+		return source.volume;
+	}
+
+	private IEnumerator RestoreVolume(AudioSource source, float volume)
+	{
+		this.mOwnVolumes[source] = volume;
+		while (source != null && source.isPlaying)
+		{
+			yield return null;
+		}
+		if (source != null)
+		{
+			source.volume = volume;
+		}
+		this.mOwnVolumes.Remove(source);
 	}
 
 	private void SetupAudioSourceFromSoundData(AudioSource source, SoundData soundData)

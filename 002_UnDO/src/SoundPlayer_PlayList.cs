@@ -22,14 +22,21 @@ public class SoundPlayer_PlayList : MonoBehaviour
 	{
 		StartCoroutine(PlayList());
 	}
+
+	private void OnDisable()
+	{
+		StopAllCoroutines();
+	}
     
 	IEnumerator PlayList()
 	{
 		// soundEnabled is read on each pass. If it is false when the component is enabled, the
-		// coroutine ends and nothing plays until the next enable.
+		// coroutine ends and nothing plays until the next enable. An empty array plays nothing but
+		// keeps the loop running.
 		while (soundEnabled)	// If Sound is enabled, play found items in list
 		{
 			yield return new WaitForSeconds(this.loopTime);				// Wait time
+			if (audioClipArray.Length == 0) { continue; }					// Nothing to play
     		if (listIndex > audioClipArray.Length - 1) { listIndex = 0; }	// Loop to Start of Playlist Array
     		AudioClip clip = audioClipArray[listIndex];
     		// The index advances past a null clip too, so empty slots become silent gaps.

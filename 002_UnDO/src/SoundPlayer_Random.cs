@@ -23,6 +23,11 @@ public class SoundPlayer_Random : MonoBehaviour
 	{
 		StartCoroutine(RandomPlay());
 	}
+
+	private void OnDisable()
+	{
+		StopAllCoroutines();
+	}
 	
 	IEnumerator RandomPlay()
 	{

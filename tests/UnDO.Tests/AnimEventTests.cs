@@ -111,4 +111,19 @@ public class AnimEventTests : GameTest
         Assert.False(gateAnim.isPlaying);   // only once
         Assert.Empty(EngineHost.Exceptions);
     }
+
+    [Fact]
+    public void EventsOnAModelOutsideAUnitDoNothing()
+    {
+        // A scene prop's model, whose clip carries unit events, and an event action on a root object.
+        GameObject model = MissionScene.Child(new GameObject("statue"), "statue_model");
+        model.AddComponent<Animation>().AddClip(MissionScene.Clip("idle", 0.5f, WrapMode.Once,
+            MissionScene.Event(0.1f, "DoEyeballAttack"), MissionScene.Event(0.2f, "DoFootstepL"), MissionScene.Event(0.3f, "StartMeleeTracer")), "idle");
+        model.AddComponent<AnimEventControl>();
+        new GameObject("on_event").AddComponent<ActionOnEvent>();
+        EngineHost.Step();
+        model.animation.Play("idle");
+        EngineHost.Run(0.5f);
+        Assert.Empty(EngineHost.Exceptions);
+    }
 }

@@ -49,4 +49,13 @@ public class PoolTests : GameTest
         Assert.True(effects.All(e => e.particleSystem.isPlaying && e.GetComponent<ParticlesControl>().enabled));
         Assert.Empty(EngineHost.Exceptions);
     }
+
+    [Fact]
+    public void AParticleSystemWithoutAPoolIsDeletedOnRelease()
+    {
+        GameObject sparks = new GameObject("sparks", typeof(ParticleSystem));
+        sparks.AddComponent<PooledParticleSystem>().Release();
+        EngineHost.Step();
+        Assert.True(sparks == null);
+    }
 }

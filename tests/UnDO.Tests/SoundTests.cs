@@ -76,4 +76,24 @@ public class SoundTests : GameTest
         Assert.True(song.volume > 0.95f);   // back up, and no fade-out left to pull it down
         Assert.Empty(EngineHost.Exceptions);
     }
+
+    [Fact]
+    public void TheMusicOptionScalesSoundsWhileTheyPlay()
+    {
+        SoundManager sound = new GameObject("SoundManager", typeof(AudioSource), typeof(SoundManager)).GetComponent<SoundManager>();
+        EngineHost.Step();
+        sound.SetMusicVolume(0.5f);
+        AudioSource horn = new GameObject("horn").AddComponent<AudioSource>();
+        horn.volume = 0.8f;
+        sound.PlayAudioClip(Clip("honk", 1f), horn);
+        sound.PlayAudioClip(Clip("honk", 1f), horn);
+        Assert.Equal(0.4f, horn.volume, 3);   // the second play does not halve it again
+        EngineHost.Run(1.2f);
+        Assert.Equal(0.8f, horn.volume, 3);
+        SoundData shout = EngineHost.Prefab("shout", p => p.AddComponent<SoundData>()).GetComponent<SoundData>();
+        shout.audioClips = new[] { Clip("shout", 1f) };
+        sound.PlaySound(shout, horn);
+        Assert.Equal(0.5f, horn.volume, 3);
+        Assert.Empty(EngineHost.Exceptions);
+    }
 }
