@@ -4070,9 +4070,9 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	/// <summary>
 	/// Repeat-until loop around the script selector Tick44. After each completed pass it ticks
 	/// ShouldRepeatScript (action 20, Tick43). While that succeeds, Tick44 runs again inside this
-	/// same call. The call returns only when the body reports Running, or when the condition
-	/// returns something other than Success or Running. The value returned is the body's last
-	/// completed result, never the condition's.
+	/// same call. The call returns Running when the body or the condition reports Running;
+	/// otherwise, once the condition fails, it returns the body's last completed result, never
+	/// the condition's.
 	/// </summary>
 	Behave.Runtime.BehaveResult Tick50(Behave.Runtime.Tree sender)
 	{
@@ -4106,10 +4106,11 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				Reset50(sender);
 				continue;
 			}
-			// A Running condition neither breaks nor continues. The loop falls back to the top and
-			// ticks Tick44 again in this call while the condition is still in progress.
-			if(untilResult != Behave.Runtime.BehaveResult.Running)
-				break;
+			// A Running condition ends the call, as in Tick0 and Tick10; the next tick passes
+			// through Tick44 again before asking the condition.
+			if(untilResult == Behave.Runtime.BehaveResult.Running)
+				return untilResult;
+			break;
 		}
 		// Reached only after the condition returns a value other than Success or Running. For
 		// example, a pass where the steps failed and ScriptFailure succeeded makes this node

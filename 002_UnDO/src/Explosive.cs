@@ -37,9 +37,9 @@ public class Explosive : MonoBehaviour
 
     private void Start()
     {
-        // -1 turns the timer off. The default of 0 still waits one frame through
-        // WaitForSeconds(0).
-        if (countdown != -1.0f)
+        // -1 turns the timer off, and so does detonateOnEnable, which has already exploded. The
+        // default of 0 still waits one frame through WaitForSeconds(0).
+        if (countdown != -1.0f && !detonateOnEnable)
             StartCoroutine(StartCountdown());
     }
 

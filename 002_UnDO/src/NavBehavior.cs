@@ -97,9 +97,10 @@ public class NavBehavior : MonoBehaviour
 
     public void SetMoveType(MoveType moveType)
     {
-        // A NoMoveRequired current type and an incoming Teleport leave the saved type alone, so
-        // TickAction can restore the type in force before the one-shot request.
+        // A NoMoveRequired or Teleport current type and an incoming Teleport leave the saved type
+        // alone, so TickAction can restore the type in force before the one-shot request.
         if (this.moveType != NavBehavior.MoveType.NoMoveRequired &&
+            this.moveType != NavBehavior.MoveType.Teleport &&
             moveType != NavBehavior.MoveType.Teleport)
             mLastMoveType = this.moveType;
 

@@ -25,7 +25,7 @@ public class PlaceUnitButtonHandler : MonoBehaviour, IUnitSelector {
 	}
 
 	void OnClick(){
-		isSelected = true;
+		isSelected = !isSelected;
 		RtsControls rtsControls = PlayerManager.Instance.GetRtsControls();
 
 		if(isSelected){

@@ -645,6 +645,7 @@ public class ZombieAnimationSynchronizer : MonoBehaviour
 	public void EnableAnimation(bool enable)
 	{
 		// Recorded before the null check, so the pause state holds even with no clip active.
+		bool alreadyPaused = isPaused;
 		isPaused = !enable;
 		
 		if (mActiveClip == null)
@@ -669,8 +670,10 @@ public class ZombieAnimationSynchronizer : MonoBehaviour
 			{
 				// disable the animation
 				animState.speed = 0f;
-				// Time is saved before Stop so resuming picks up where it left off.
-				mLastClipTime = animState.time;
+				// Time is saved before Stop so resuming picks up where it left off. A model
+				// disabled while already paused (a new LOD) keeps the time saved at the pause.
+				if (!alreadyPaused)
+					mLastClipTime = animState.time;
 				currentLOD.animation.Stop();
 			}
 		}

@@ -82,4 +82,46 @@ public class AiLoopTests : GameTest
         Assert.True(Vector3.Dot(zombie.transform.forward, toHuman) > 0.99f);
         Assert.Empty(EngineHost.Exceptions);
     }
+
+    /// <summary>
+    /// A script step that completes at once while the repeat condition is still running ends the
+    /// tree's tick; the condition is asked again on the next tick.
+    /// </summary>
+    [Fact]
+    public void ARunningRepeatConditionEndsTheTreeTick()
+    {
+        MissionScene.Mission mission = MissionScene.BuildBase();
+        BaseCharacter zombie = MissionScene.Place(mission.ZombiePrefab, Vector3.zero, true);
+        zombie.CombatAgent.enabled = false;
+        ScriptedSequence jump = new GameObject("jump").AddComponent<ScriptedSequence>();
+        jump.moveType = NavBehavior.MoveType.Teleport;
+        jump.transform.position = new Vector3(0f, 0f, 5f);
+        zombie.gameObject.AddComponent<SequenceBehavior>().scriptedSequence = jump;
+        EngineHost.Step(2);
+        Behave.Runtime.Tree tree = BLCombatBehaviorLibrary.InstantiateTree(BLCombatBehaviorLibrary.TreeType.CombatAgent, zombie.CombatAgent);
+        int asked = 0;
+        // ShouldRepeatScript: Running, and Failure from the fifth call on so that a loop ends.
+        tree.SetTickForward(20, sender => ++asked < 5 ? Behave.Runtime.BehaveResult.Running : Behave.Runtime.BehaveResult.Failure);
+
+        Assert.Equal(Behave.Runtime.BehaveResult.Running, tree.Tick());
+        Assert.Equal(1, asked);
+        Assert.Equal(new Vector3(0f, 0f, 5f), zombie.transform.position);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void PathFollowingResumesAfterTwoTeleports()
+    {
+        MissionScene.Mission mission = MissionScene.BuildBase();
+        BaseCharacter zombie = MissionScene.Place(mission.ZombiePrefab, Vector3.zero, true);
+        zombie.CombatAgent.enabled = false;
+        EngineHost.Step(2);
+        NavBehavior nav = zombie.CombatAgent.PathBehavior;
+        nav.Teleport(new Vector3(0f, 0f, 5f));
+        nav.TickAction(null);
+        nav.Teleport(new Vector3(0f, 0f, 10f));
+        nav.TickAction(null);
+        Assert.Equal(NavBehavior.MoveType.Run, nav.moveType);
+        Assert.Equal(new Vector3(0f, 0f, 10f), zombie.transform.position);
+    }
 }

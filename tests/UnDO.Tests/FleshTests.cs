@@ -97,6 +97,12 @@ public class FleshTests : GameTest
 
         AbilityTests.Click(new Vector3(-3f, 0f, -4f));
         Assert.Single(mission.PlayerManager.HumanUnits);
+
+        // A second click on the button while it waits cancels the wait.
+        EngineHost.Send(button, "OnClick", null);
+        EngineHost.Send(button, "OnClick", null);
+        Assert.Equal(RtsControls.RtsState.Default, mission.PlayerManager.GetRtsControls().State);
+        Assert.Equal("cop", button.GetComponent<UISprite>().spriteName);
         Assert.Empty(EngineHost.Exceptions);
     }
 }

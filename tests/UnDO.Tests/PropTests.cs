@@ -72,6 +72,23 @@ public class PropTests : GameTest
     }
 
     [Fact]
+    public void AnExplosiveThatDetonatesOnEnableExplodesOnce()
+    {
+        GameObject blast = new GameObject("blast");
+        blast.SetActive(false);
+        Explosive explosive = blast.AddComponent<Explosive>();
+        explosive.detonateOnEnable = true;
+        explosive.destroyOnDetonate = false;
+        explosive.explosionEffectPrefab = MissionScene.EffectPrefab("explosion");
+        int explosions = 0;
+        explosive.ExplosionHappened += () => explosions++;
+        blast.SetActive(true);
+        EngineHost.Run(1f);
+        Assert.Equal(1, explosions);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
     public void DoorOpensForHumansLetsZombiesThroughWhileOpenAndForGoodOnceBroken()
     {
         EngineHost.DefineNavMeshLayer(3, "door_layer01");
