@@ -60,6 +60,21 @@ public class AssignSequenceOnEvent : MonoBehaviour {
 		}
 	}
 	
+	void OnDestroy () {
+		if(eventSourceUnit == null){
+			return;
+		}
+		BaseCharacter b = eventSourceUnit.GetComponent<BaseCharacter>();
+		if(b != null){
+			b.DamageEvent -= OnDamageTaken;
+		}
+		CombatBehavior c = eventSourceUnit.GetComponent<CombatBehavior>();
+		if(c != null){
+			c.AttackHappened -= OnAttackHappened;
+			c.SetEnemyHappened -= DoAssignment;
+		}
+	}
+	
 	private void OnAttackHappened( BaseCharacter enemy )
 	{
 		DoAssignment();

@@ -34,6 +34,12 @@ public class Mission03_SpeedMutatePopupHandler : MonoBehaviour
 			_speedMutateButton.EnableMutateButton(true);
 	}
 
+	private void OnDisable()
+	{
+		if(_speedMutateButton != null)
+			_speedMutateButton.MutateEvent -= OnMutation;
+	}
+
     /// <summary>
     /// Reacts only to the first mutation after enabling, because the handler unsubscribes before
     /// the finish sequence starts.

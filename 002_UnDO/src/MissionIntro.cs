@@ -127,7 +127,7 @@ public class MissionIntro : MonoBehaviour
 		{
 			LevelInfo levelInfo = levelInfoGO.GetComponent<LevelInfo>();
 			// The song fades in at once only when the level needs at most one zombie for it.
-			if (levelInfo != null && levelInfo.minimumZombiesForStreamingSong <= 1)
+			if (levelInfo != null && levelInfo.minimumZombiesForStreamingSong <= 1 && SoundManager.Instance != null)
 			{
 				SoundManager.Instance.FadeInStreamingSong(0);
 			}

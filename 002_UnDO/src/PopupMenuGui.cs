@@ -116,9 +116,9 @@ public class PopupMenuGui : MonoBehaviour {
 			if(!inViewport(camera, CalculateRadialIconPosition(centerWorldPos, startAngle, radius+padding, deltaAngle, clockwise, iconnum))){
 				
 				// the icon falls outside of the viewable area, try shifting it onto the screen.
-				if(Mathf.Abs(startAngle + (deltaAngle+iconnum)-this.arcCenter) < maxArcShift){
+				if(Mathf.Abs(startAngle + (deltaAngle*iconnum)-this.arcCenter) < maxArcShift){
 					// shift the start arc and start over
-					startAngle = FindViewableIconAngle(camera, centerWorldPos, startAngle + (deltaAngle+iconnum), clockwise);
+					startAngle = FindViewableIconAngle(camera, centerWorldPos, startAngle + (deltaAngle*iconnum), clockwise);
 					if(Mathf.Abs(startAngle - this.arcCenter) > maxArcShift){
 						clockwise = !clockwise;
 						// try startAngle again with opposite clockwisedness
@@ -141,8 +141,9 @@ public class PopupMenuGui : MonoBehaviour {
 	private float FindViewableIconAngle(Camera camera, Vector3 centerWorldPos, float startAngle, bool clockwise){
 		float curAngle = startAngle;
 		Vector3 iconPos = CalculateRadialIconPosition(centerWorldPos, radius+padding, curAngle);
-		// Steps by shiftDelta (15 degrees) in the given direction until the point is on screen.
-		while(!inViewport(camera, iconPos)){
+		// Steps by shiftDelta (15 degrees) in the given direction until the point is on screen, or
+		// until a full turn has found no such point.
+		while(!inViewport(camera, iconPos) && Mathf.Abs(curAngle - startAngle) < 360){
 			if(clockwise){
 				curAngle += shiftDelta;
 			}else{

@@ -259,11 +259,11 @@ public class MergeGroup : ScriptableObject {
     }
 
     /// <summary>
-    /// Also runs the failsafe: once 45 s have passed since init, any call cancels the group. Agents
-    /// already ready still get true.
+    /// Also runs the failsafe: once 45 s have passed since init, any call while the group still
+    /// waits for its members cancels it. Agents already ready still get true.
     /// </summary>
     public bool IsReadyToMerge(CombatAgent agent) {
-        if (Time.time - mergeStartTime >= failsafeTimeout) {
+        if (mMergeState == MergeState.WaitingForMerge && Time.time - mergeStartTime >= failsafeTimeout) {
             Debug.LogWarning("Merge Timeout exceeded.  " + mReadyGroup.Count + " out of " + mGroup.Count + " units ready. Cancelling the merge.");
             Cancel();
         }

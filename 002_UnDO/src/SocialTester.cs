@@ -56,10 +56,10 @@ public class SocialTester : MonoBehaviour
         achievement1Text = GUILayout.TextField(achievement1Text);
         if (GUILayout.Button("Big Spender", skin.button)) 
         {
-            // double.Parse throws on empty or non-numeric text, and then nothing is reported for
-            // that click.
-            double achievementValue = double.Parse(achievement1Text);
-            AchievementManager.instance.ReportProgress( "BigSpender", achievementValue );
+            // Empty or non-numeric text reports nothing for that click.
+            double achievementValue;
+            if (double.TryParse(achievement1Text, out achievementValue))
+                AchievementManager.instance.ReportProgress( "BigSpender", achievementValue );
         }
         GUILayout.EndHorizontal();
         GUILayout.Space( 20 );
@@ -69,8 +69,9 @@ public class SocialTester : MonoBehaviour
         if (GUILayout.Button("Mighty Dead", skin.button)) 
         {
             // Same parsing rule as above: the text must be numeric or the click reports nothing.
-            double achievementValue = double.Parse(achievement2Text);
-            AchievementManager.instance.ReportProgress( "MightyDead", achievementValue );
+            double achievementValue;
+            if (double.TryParse(achievement2Text, out achievementValue))
+                AchievementManager.instance.ReportProgress( "MightyDead", achievementValue );
         }
         GUILayout.EndHorizontal();
         GUILayout.Space( 60 );

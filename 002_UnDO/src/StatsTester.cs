@@ -71,12 +71,13 @@ public class StatsTester : MonoBehaviour
         
         GUILayout.BeginHorizontal();
         
-        // Sets fleshSpent to the typed value rather than adding it. double.Parse throws on the
-        // initial empty field and on non-numeric text.
+        // Sets fleshSpent to the typed value rather than adding it. The initial empty field and
+        // non-numeric text set nothing.
         if (GUILayout.Button("add", skin.button))
         {
-            double stat2 = double.Parse(statValue);
-            StatsManager.Instance.SetStat( "fleshSpent", stat2 );
+            double stat2;
+            if (double.TryParse(statValue, out stat2))
+                StatsManager.Instance.SetStat( "fleshSpent", stat2 );
         }
         
         if (GUILayout.Button("clear", skin.button))

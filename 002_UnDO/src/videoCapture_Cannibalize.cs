@@ -38,8 +38,8 @@ public class videoCapture_Cannibalize : MonoBehaviour {
 	
 	
 	/// <summary>
-	/// The puddle is advanced 5 seconds at once. The spurts then replay in turn with random gaps
-	/// for as long as the object lives.
+	/// The puddle is advanced 5 seconds at once. The spurts, if any, then replay in turn with random
+	/// gaps for as long as the object lives.
 	/// </summary>
 	IEnumerator DoBlood()
 	{
@@ -52,7 +52,7 @@ public class videoCapture_Cannibalize : MonoBehaviour {
 			obj.particleSystem.Play(true);
 		}
 		
-		while (true)
+		while (bloodSpurts.Length > 0)
 		{
 			foreach (GameObject obj in bloodSpurts)
 			{

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -22,6 +23,14 @@ public abstract class GameTest : IDisposable
         EngineHost.Step();
         EngineHost.ReleaseButton(name);
         EngineHost.Step();
+    }
+
+    /// <summary>Plays one frame on another thread; answers false when it has not ended within the seconds (it hangs).</summary>
+    protected static bool StepEnds(int seconds)
+    {
+        Thread frame = new Thread(() => EngineHost.Step()) { IsBackground = true };
+        frame.Start();
+        return frame.Join(seconds * 1000);
     }
 
     public void Dispose()

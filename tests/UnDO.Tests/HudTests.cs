@@ -158,6 +158,14 @@ public class HudTests : GameTest
         EngineHost.Step();
         Assert.False(popup.isVisible());
         Assert.Null(panel.GetComponentInChildren<PopupMenuGui>());
+
+        // A unit far off screen, where no ring point can be shown: the menu still opens.
+        Ray aside = Camera.main.ViewportPointToRay(new Vector3(4f, 0.5f, 0f));
+        unit.transform.position = aside.origin + aside.direction * (-aside.origin.y / aside.direction.y);
+        controls.SelectUnit(unit);
+        popup.OpenMenu();
+        Assert.True(StepEnds(10));
+        Assert.True(popup.isVisible());
         Assert.Empty(EngineHost.Exceptions);
     }
 

@@ -88,4 +88,16 @@ public class TesterPanelTests : GameTest
         Assert.Equal(0, popupPanel.transform.childCount);
         Assert.Empty(EngineHost.Exceptions);
     }
+
+    [Fact]
+    public void CannibalizeCaptureStartsWithNoBloodSpurts()
+    {
+        videoCapture_Cannibalize capture = new GameObject("video_capture").AddComponent<videoCapture_Cannibalize>();
+        capture.zombies = new GameObject[0];
+        capture.bloodSpurts = new GameObject[0];
+        capture.doctorVictimBloodPuddle = new GameObject("blood_puddle");
+        capture.doctorVictimBloodPuddle.AddComponent<ParticleSystem>();
+        Assert.True(StepEnds(10));
+        Assert.Empty(EngineHost.Exceptions);
+    }
 }
