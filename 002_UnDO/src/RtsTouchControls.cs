@@ -81,8 +81,8 @@ public class RtsTouchControls : RtsControls {
         dragRecognizer.OnGesture += HandleDragGesture;
         longPressRecognizer.OnGesture += HandleLongPressGesture;
 
-        // The camera handlers are attached after Awake but detached after OnDisable, which keeps the
-        // lock, so they are detached first and the kept lock is then applied.
+        // OnDisable detached the camera handlers but kept the lock, so the lock is set first and
+        // the kept one then applied again, which attaches them when the camera is unlocked.
         bool camLocked = _isCameraLocked;
         LockCameraControls(true);
         LockCameraControls(camLocked);
