@@ -1,4 +1,5 @@
 using Behave.Runtime;
+using ActionType = BLCombatBehaviorLibrary.ActionType;
 public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 {
 	float activeFloatParameter;
@@ -111,9 +112,6 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	internal BTCombatBehaviorLibraryT0(Behave.Runtime.IAgent agent, bool reflectAgent)
 	{
 	Behave.Runtime.Core.Init();
-		if(resetRequest)
-		{
-		}
 		base.Init(agent);
 		if(reflectAgent)
 			ReflectForwards(agent);
@@ -291,7 +289,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		activeFloatParameter = floatParameter;
 		switch(id)
 		{
-			case 10:
+			case (int)ActionType.Idle:
 			{
 				// A bound init forward replaces the blueprint's Init method rather than running
 				// beside it. An agent that is not a blueprint and has no init forward gets no init
@@ -319,7 +317,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 6:
+			case (int)ActionType.Debug:
 			{
 				if(init && AIFDebug != null)
 				{
@@ -340,7 +338,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 9:
+			case (int)ActionType.Flee:
 			{
 				if(init && AIFFlee != null)
 				{
@@ -361,7 +359,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 1:
+			case (int)ActionType.Attack:
 			{
 				if(init && AIFAttack != null)
 				{
@@ -382,7 +380,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 4:
+			case (int)ActionType.CmdInterrupt:
 			{
 				if(init && AIFCmdInterrupt != null)
 				{
@@ -403,7 +401,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 21:
+			case (int)ActionType.Spawn:
 			{
 				if(init && AIFSpawn != null)
 				{
@@ -424,7 +422,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 5:
+			case (int)ActionType.Cower:
 			{
 				if(init && AIFCower != null)
 				{
@@ -445,7 +443,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 22:
+			case (int)ActionType.StunInterrupt:
 			{
 				if(init && AIFStunInterrupt != null)
 				{
@@ -466,7 +464,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 23:
+			case (int)ActionType.Stunned:
 			{
 				if(init && AIFStunned != null)
 				{
@@ -487,7 +485,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 24:
+			case (int)ActionType.Success:
 			{
 				if(init && AIFSuccess != null)
 				{
@@ -508,7 +506,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 13:
+			case (int)ActionType.Merge:
 			{
 				if(init && AIFMerge != null)
 				{
@@ -529,7 +527,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 7:
+			case (int)ActionType.EndCmd:
 			{
 				if(init && AIFEndCmd != null)
 				{
@@ -550,7 +548,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 2:
+			case (int)ActionType.BeginScript:
 			{
 				if(init && AIFBeginScript != null)
 				{
@@ -571,7 +569,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 16:
+			case (int)ActionType.PlayAnimation:
 			{
 				if(init && AIFPlayAnimation != null)
 				{
@@ -592,7 +590,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 14:
+			case (int)ActionType.MoveToDestination:
 			{
 				if(init && AIFMoveToDestination != null)
 				{
@@ -613,7 +611,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 18:
+			case (int)ActionType.Reload:
 			{
 				if(init && AIFReload != null)
 				{
@@ -634,7 +632,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 15:
+			case (int)ActionType.PickTarget:
 			{
 				if(init && AIFPickTarget != null)
 				{
@@ -655,7 +653,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 11:
+			case (int)ActionType.InterruptScript:
 			{
 				if(init && AIFInterruptScript != null)
 				{
@@ -676,7 +674,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 8:
+			case (int)ActionType.FaceEnemy:
 			{
 				if(init && AIFFaceEnemy != null)
 				{
@@ -697,7 +695,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 20:
+			case (int)ActionType.ShouldRepeatScript:
 			{
 				if(init && AIFShouldRepeatScript != null)
 				{
@@ -718,7 +716,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 19:
+			case (int)ActionType.ScriptFailure:
 			{
 				if(init && AIFScriptFailure != null)
 				{
@@ -739,7 +737,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 3:
+			case (int)ActionType.CancelEnemy:
 			{
 				if(init && AIFCancelEnemy != null)
 				{
@@ -760,7 +758,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 12:
+			case (int)ActionType.IsReadyToMerge:
 			{
 				if(init && AIFIsReadyToMerge != null)
 				{
@@ -781,7 +779,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 25:
+			case (int)ActionType.TakeInterest:
 			{
 				if(init && AIFTakeInterest != null)
 				{
@@ -802,7 +800,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else result = sender.ActiveAgent.Tick(sender);
 			}
 			break;
-			case 17:
+			case (int)ActionType.PowerAttack:
 			{
 				if(init && AIFPowerAttack != null)
 				{
@@ -851,7 +849,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		activeFloatParameter = floatParameter;
 		switch(id)
 		{
-			case 10:{
+			case (int)ActionType.Idle:{
 				if( ARFIdle != null){
 					ARFIdle(sender);
 					activeID = -1;
@@ -862,7 +860,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetIdleAction(sender);
 			} break;
-			case 6:{
+			case (int)ActionType.Debug:{
 				if( ARFDebug != null){
 					ARFDebug(sender);
 					activeID = -1;
@@ -871,7 +869,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetDebugAction(sender);
 			} break;
-			case 9:{
+			case (int)ActionType.Flee:{
 				if( ARFFlee != null){
 					ARFFlee(sender);
 					activeID = -1;
@@ -880,7 +878,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetFleeAction(sender);
 			} break;
-			case 1:{
+			case (int)ActionType.Attack:{
 				if( ARFAttack != null){
 					ARFAttack(sender);
 					activeID = -1;
@@ -889,7 +887,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetAttackAction(sender);
 			} break;
-			case 4:{
+			case (int)ActionType.CmdInterrupt:{
 				if( ARFCmdInterrupt != null){
 					ARFCmdInterrupt(sender);
 					activeID = -1;
@@ -898,7 +896,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetCmdInterruptAction(sender);
 			} break;
-			case 21:{
+			case (int)ActionType.Spawn:{
 				if( ARFSpawn != null){
 					ARFSpawn(sender);
 					activeID = -1;
@@ -907,7 +905,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetSpawnAction(sender);
 			} break;
-			case 5:{
+			case (int)ActionType.Cower:{
 				if( ARFCower != null){
 					ARFCower(sender);
 					activeID = -1;
@@ -916,7 +914,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetCowerAction(sender);
 			} break;
-			case 22:{
+			case (int)ActionType.StunInterrupt:{
 				if( ARFStunInterrupt != null){
 					ARFStunInterrupt(sender);
 					activeID = -1;
@@ -925,7 +923,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetStunInterruptAction(sender);
 			} break;
-			case 23:{
+			case (int)ActionType.Stunned:{
 				if( ARFStunned != null){
 					ARFStunned(sender);
 					activeID = -1;
@@ -934,7 +932,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetStunnedAction(sender);
 			} break;
-			case 24:{
+			case (int)ActionType.Success:{
 				if( ARFSuccess != null){
 					ARFSuccess(sender);
 					activeID = -1;
@@ -943,7 +941,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetSuccessAction(sender);
 			} break;
-			case 13:{
+			case (int)ActionType.Merge:{
 				if( ARFMerge != null){
 					ARFMerge(sender);
 					activeID = -1;
@@ -952,7 +950,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetMergeAction(sender);
 			} break;
-			case 7:{
+			case (int)ActionType.EndCmd:{
 				if( ARFEndCmd != null){
 					ARFEndCmd(sender);
 					activeID = -1;
@@ -961,7 +959,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetEndCmdAction(sender);
 			} break;
-			case 2:{
+			case (int)ActionType.BeginScript:{
 				if( ARFBeginScript != null){
 					ARFBeginScript(sender);
 					activeID = -1;
@@ -970,7 +968,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetBeginScriptAction(sender);
 			} break;
-			case 16:{
+			case (int)ActionType.PlayAnimation:{
 				if( ARFPlayAnimation != null){
 					ARFPlayAnimation(sender);
 					activeID = -1;
@@ -979,7 +977,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetPlayAnimationAction(sender);
 			} break;
-			case 14:{
+			case (int)ActionType.MoveToDestination:{
 				if( ARFMoveToDestination != null){
 					ARFMoveToDestination(sender);
 					activeID = -1;
@@ -988,7 +986,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetMoveToDestinationAction(sender);
 			} break;
-			case 18:{
+			case (int)ActionType.Reload:{
 				if( ARFReload != null){
 					ARFReload(sender);
 					activeID = -1;
@@ -997,7 +995,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetReloadAction(sender);
 			} break;
-			case 15:{
+			case (int)ActionType.PickTarget:{
 				if( ARFPickTarget != null){
 					ARFPickTarget(sender);
 					activeID = -1;
@@ -1006,7 +1004,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetPickTargetAction(sender);
 			} break;
-			case 11:{
+			case (int)ActionType.InterruptScript:{
 				if( ARFInterruptScript != null){
 					ARFInterruptScript(sender);
 					activeID = -1;
@@ -1015,7 +1013,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetInterruptScriptAction(sender);
 			} break;
-			case 8:{
+			case (int)ActionType.FaceEnemy:{
 				if( ARFFaceEnemy != null){
 					ARFFaceEnemy(sender);
 					activeID = -1;
@@ -1024,7 +1022,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetFaceEnemyAction(sender);
 			} break;
-			case 20:{
+			case (int)ActionType.ShouldRepeatScript:{
 				if( ARFShouldRepeatScript != null){
 					ARFShouldRepeatScript(sender);
 					activeID = -1;
@@ -1033,7 +1031,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetShouldRepeatScriptAction(sender);
 			} break;
-			case 19:{
+			case (int)ActionType.ScriptFailure:{
 				if( ARFScriptFailure != null){
 					ARFScriptFailure(sender);
 					activeID = -1;
@@ -1042,7 +1040,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetScriptFailureAction(sender);
 			} break;
-			case 3:{
+			case (int)ActionType.CancelEnemy:{
 				if( ARFCancelEnemy != null){
 					ARFCancelEnemy(sender);
 					activeID = -1;
@@ -1051,7 +1049,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetCancelEnemyAction(sender);
 			} break;
-			case 12:{
+			case (int)ActionType.IsReadyToMerge:{
 				if( ARFIsReadyToMerge != null){
 					ARFIsReadyToMerge(sender);
 					activeID = -1;
@@ -1060,7 +1058,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetIsReadyToMergeAction(sender);
 			} break;
-			case 25:{
+			case (int)ActionType.TakeInterest:{
 				if( ARFTakeInterest != null){
 					ARFTakeInterest(sender);
 					activeID = -1;
@@ -1069,7 +1067,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 				else if(sender.ActiveAgent is BACombatBehaviorLibrary_NewCombatAgentBlueprint)
 					((BACombatBehaviorLibrary_NewCombatAgentBlueprint)sender.ActiveAgent).ResetTakeInterestAction(sender);
 			} break;
-			case 17:{
+			case (int)ActionType.PowerAttack:{
 				if( ARFPowerAttack != null){
 					ARFPowerAttack(sender);
 					activeID = -1;
@@ -1096,79 +1094,79 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		switch(id)
 		{
-			case 10:
+			case (int)ActionType.Idle:
 			AIFIdle = init;
 			break;
-			case 6:
+			case (int)ActionType.Debug:
 			AIFDebug = init;
 			break;
-			case 9:
+			case (int)ActionType.Flee:
 			AIFFlee = init;
 			break;
-			case 1:
+			case (int)ActionType.Attack:
 			AIFAttack = init;
 			break;
-			case 4:
+			case (int)ActionType.CmdInterrupt:
 			AIFCmdInterrupt = init;
 			break;
-			case 21:
+			case (int)ActionType.Spawn:
 			AIFSpawn = init;
 			break;
-			case 5:
+			case (int)ActionType.Cower:
 			AIFCower = init;
 			break;
-			case 22:
+			case (int)ActionType.StunInterrupt:
 			AIFStunInterrupt = init;
 			break;
-			case 23:
+			case (int)ActionType.Stunned:
 			AIFStunned = init;
 			break;
-			case 24:
+			case (int)ActionType.Success:
 			AIFSuccess = init;
 			break;
-			case 13:
+			case (int)ActionType.Merge:
 			AIFMerge = init;
 			break;
-			case 7:
+			case (int)ActionType.EndCmd:
 			AIFEndCmd = init;
 			break;
-			case 2:
+			case (int)ActionType.BeginScript:
 			AIFBeginScript = init;
 			break;
-			case 16:
+			case (int)ActionType.PlayAnimation:
 			AIFPlayAnimation = init;
 			break;
-			case 14:
+			case (int)ActionType.MoveToDestination:
 			AIFMoveToDestination = init;
 			break;
-			case 18:
+			case (int)ActionType.Reload:
 			AIFReload = init;
 			break;
-			case 15:
+			case (int)ActionType.PickTarget:
 			AIFPickTarget = init;
 			break;
-			case 11:
+			case (int)ActionType.InterruptScript:
 			AIFInterruptScript = init;
 			break;
-			case 8:
+			case (int)ActionType.FaceEnemy:
 			AIFFaceEnemy = init;
 			break;
-			case 20:
+			case (int)ActionType.ShouldRepeatScript:
 			AIFShouldRepeatScript = init;
 			break;
-			case 19:
+			case (int)ActionType.ScriptFailure:
 			AIFScriptFailure = init;
 			break;
-			case 3:
+			case (int)ActionType.CancelEnemy:
 			AIFCancelEnemy = init;
 			break;
-			case 12:
+			case (int)ActionType.IsReadyToMerge:
 			AIFIsReadyToMerge = init;
 			break;
-			case 25:
+			case (int)ActionType.TakeInterest:
 			AIFTakeInterest = init;
 			break;
-			case 17:
+			case (int)ActionType.PowerAttack:
 			AIFPowerAttack = init;
 			break;
 			default: return false;
@@ -1184,79 +1182,79 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		switch(id)
 		{
-			case 10:
+			case (int)ActionType.Idle:
 			ATFIdle = tick;
 			break;
-			case 6:
+			case (int)ActionType.Debug:
 			ATFDebug = tick;
 			break;
-			case 9:
+			case (int)ActionType.Flee:
 			ATFFlee = tick;
 			break;
-			case 1:
+			case (int)ActionType.Attack:
 			ATFAttack = tick;
 			break;
-			case 4:
+			case (int)ActionType.CmdInterrupt:
 			ATFCmdInterrupt = tick;
 			break;
-			case 21:
+			case (int)ActionType.Spawn:
 			ATFSpawn = tick;
 			break;
-			case 5:
+			case (int)ActionType.Cower:
 			ATFCower = tick;
 			break;
-			case 22:
+			case (int)ActionType.StunInterrupt:
 			ATFStunInterrupt = tick;
 			break;
-			case 23:
+			case (int)ActionType.Stunned:
 			ATFStunned = tick;
 			break;
-			case 24:
+			case (int)ActionType.Success:
 			ATFSuccess = tick;
 			break;
-			case 13:
+			case (int)ActionType.Merge:
 			ATFMerge = tick;
 			break;
-			case 7:
+			case (int)ActionType.EndCmd:
 			ATFEndCmd = tick;
 			break;
-			case 2:
+			case (int)ActionType.BeginScript:
 			ATFBeginScript = tick;
 			break;
-			case 16:
+			case (int)ActionType.PlayAnimation:
 			ATFPlayAnimation = tick;
 			break;
-			case 14:
+			case (int)ActionType.MoveToDestination:
 			ATFMoveToDestination = tick;
 			break;
-			case 18:
+			case (int)ActionType.Reload:
 			ATFReload = tick;
 			break;
-			case 15:
+			case (int)ActionType.PickTarget:
 			ATFPickTarget = tick;
 			break;
-			case 11:
+			case (int)ActionType.InterruptScript:
 			ATFInterruptScript = tick;
 			break;
-			case 8:
+			case (int)ActionType.FaceEnemy:
 			ATFFaceEnemy = tick;
 			break;
-			case 20:
+			case (int)ActionType.ShouldRepeatScript:
 			ATFShouldRepeatScript = tick;
 			break;
-			case 19:
+			case (int)ActionType.ScriptFailure:
 			ATFScriptFailure = tick;
 			break;
-			case 3:
+			case (int)ActionType.CancelEnemy:
 			ATFCancelEnemy = tick;
 			break;
-			case 12:
+			case (int)ActionType.IsReadyToMerge:
 			ATFIsReadyToMerge = tick;
 			break;
-			case 25:
+			case (int)ActionType.TakeInterest:
 			ATFTakeInterest = tick;
 			break;
-			case 17:
+			case (int)ActionType.PowerAttack:
 			ATFPowerAttack = tick;
 			break;
 			default: return false;
@@ -1272,79 +1270,79 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		switch(id)
 		{
-			case 10:
+			case (int)ActionType.Idle:
 			ARFIdle = reset;
 			break;
-			case 6:
+			case (int)ActionType.Debug:
 			ARFDebug = reset;
 			break;
-			case 9:
+			case (int)ActionType.Flee:
 			ARFFlee = reset;
 			break;
-			case 1:
+			case (int)ActionType.Attack:
 			ARFAttack = reset;
 			break;
-			case 4:
+			case (int)ActionType.CmdInterrupt:
 			ARFCmdInterrupt = reset;
 			break;
-			case 21:
+			case (int)ActionType.Spawn:
 			ARFSpawn = reset;
 			break;
-			case 5:
+			case (int)ActionType.Cower:
 			ARFCower = reset;
 			break;
-			case 22:
+			case (int)ActionType.StunInterrupt:
 			ARFStunInterrupt = reset;
 			break;
-			case 23:
+			case (int)ActionType.Stunned:
 			ARFStunned = reset;
 			break;
-			case 24:
+			case (int)ActionType.Success:
 			ARFSuccess = reset;
 			break;
-			case 13:
+			case (int)ActionType.Merge:
 			ARFMerge = reset;
 			break;
-			case 7:
+			case (int)ActionType.EndCmd:
 			ARFEndCmd = reset;
 			break;
-			case 2:
+			case (int)ActionType.BeginScript:
 			ARFBeginScript = reset;
 			break;
-			case 16:
+			case (int)ActionType.PlayAnimation:
 			ARFPlayAnimation = reset;
 			break;
-			case 14:
+			case (int)ActionType.MoveToDestination:
 			ARFMoveToDestination = reset;
 			break;
-			case 18:
+			case (int)ActionType.Reload:
 			ARFReload = reset;
 			break;
-			case 15:
+			case (int)ActionType.PickTarget:
 			ARFPickTarget = reset;
 			break;
-			case 11:
+			case (int)ActionType.InterruptScript:
 			ARFInterruptScript = reset;
 			break;
-			case 8:
+			case (int)ActionType.FaceEnemy:
 			ARFFaceEnemy = reset;
 			break;
-			case 20:
+			case (int)ActionType.ShouldRepeatScript:
 			ARFShouldRepeatScript = reset;
 			break;
-			case 19:
+			case (int)ActionType.ScriptFailure:
 			ARFScriptFailure = reset;
 			break;
-			case 3:
+			case (int)ActionType.CancelEnemy:
 			ARFCancelEnemy = reset;
 			break;
-			case 12:
+			case (int)ActionType.IsReadyToMerge:
 			ARFIsReadyToMerge = reset;
 			break;
-			case 25:
+			case (int)ActionType.TakeInterest:
 			ARFTakeInterest = reset;
 			break;
-			case 17:
+			case (int)ActionType.PowerAttack:
 			ARFPowerAttack = reset;
 			break;
 			default: return false;
@@ -1361,31 +1359,31 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		if(target != null)
 		{
-			base.ReflectForwards(target, 10, "IdleAction");
-			base.ReflectForwards(target, 6, "DebugAction");
-			base.ReflectForwards(target, 9, "FleeAction");
-			base.ReflectForwards(target, 1, "AttackAction");
-			base.ReflectForwards(target, 4, "CmdInterruptAction");
-			base.ReflectForwards(target, 21, "SpawnAction");
-			base.ReflectForwards(target, 5, "CowerAction");
-			base.ReflectForwards(target, 22, "StunInterruptAction");
-			base.ReflectForwards(target, 23, "StunnedAction");
-			base.ReflectForwards(target, 24, "SuccessAction");
-			base.ReflectForwards(target, 13, "MergeAction");
-			base.ReflectForwards(target, 7, "EndCmdAction");
-			base.ReflectForwards(target, 2, "BeginScriptAction");
-			base.ReflectForwards(target, 16, "PlayAnimationAction");
-			base.ReflectForwards(target, 14, "MoveToDestinationAction");
-			base.ReflectForwards(target, 18, "ReloadAction");
-			base.ReflectForwards(target, 15, "PickTargetAction");
-			base.ReflectForwards(target, 11, "InterruptScriptAction");
-			base.ReflectForwards(target, 8, "FaceEnemyAction");
-			base.ReflectForwards(target, 20, "ShouldRepeatScriptAction");
-			base.ReflectForwards(target, 19, "ScriptFailureAction");
-			base.ReflectForwards(target, 3, "CancelEnemyAction");
-			base.ReflectForwards(target, 12, "IsReadyToMergeAction");
-			base.ReflectForwards(target, 25, "TakeInterestAction");
-			base.ReflectForwards(target, 17, "PowerAttackAction");
+			base.ReflectForwards(target, (int)ActionType.Idle, "IdleAction");
+			base.ReflectForwards(target, (int)ActionType.Debug, "DebugAction");
+			base.ReflectForwards(target, (int)ActionType.Flee, "FleeAction");
+			base.ReflectForwards(target, (int)ActionType.Attack, "AttackAction");
+			base.ReflectForwards(target, (int)ActionType.CmdInterrupt, "CmdInterruptAction");
+			base.ReflectForwards(target, (int)ActionType.Spawn, "SpawnAction");
+			base.ReflectForwards(target, (int)ActionType.Cower, "CowerAction");
+			base.ReflectForwards(target, (int)ActionType.StunInterrupt, "StunInterruptAction");
+			base.ReflectForwards(target, (int)ActionType.Stunned, "StunnedAction");
+			base.ReflectForwards(target, (int)ActionType.Success, "SuccessAction");
+			base.ReflectForwards(target, (int)ActionType.Merge, "MergeAction");
+			base.ReflectForwards(target, (int)ActionType.EndCmd, "EndCmdAction");
+			base.ReflectForwards(target, (int)ActionType.BeginScript, "BeginScriptAction");
+			base.ReflectForwards(target, (int)ActionType.PlayAnimation, "PlayAnimationAction");
+			base.ReflectForwards(target, (int)ActionType.MoveToDestination, "MoveToDestinationAction");
+			base.ReflectForwards(target, (int)ActionType.Reload, "ReloadAction");
+			base.ReflectForwards(target, (int)ActionType.PickTarget, "PickTargetAction");
+			base.ReflectForwards(target, (int)ActionType.InterruptScript, "InterruptScriptAction");
+			base.ReflectForwards(target, (int)ActionType.FaceEnemy, "FaceEnemyAction");
+			base.ReflectForwards(target, (int)ActionType.ShouldRepeatScript, "ShouldRepeatScriptAction");
+			base.ReflectForwards(target, (int)ActionType.ScriptFailure, "ScriptFailureAction");
+			base.ReflectForwards(target, (int)ActionType.CancelEnemy, "CancelEnemyAction");
+			base.ReflectForwards(target, (int)ActionType.IsReadyToMerge, "IsReadyToMergeAction");
+			base.ReflectForwards(target, (int)ActionType.TakeInterest, "TakeInterestAction");
+			base.ReflectForwards(target, (int)ActionType.PowerAttack, "PowerAttackAction");
 		}
 	}
 
@@ -1538,10 +1536,10 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		SetActiveComponent(1);
 		// Dispatch goes through sender rather than this tree, so sender's bound handlers and its
 		// ActiveAgent serve the action.
-		var tr = sender.TickAgent(10, init1, sender, string.Empty, 0f); 
+		var tr = sender.TickAgent((int)ActionType.Idle, init1, sender, string.Empty, 0f); 
 		// Set after TickAgent returns, so the sender's LastTickedAction and LastTicked read 10
 		// once this leaf has run, whatever the result.
-		sender.LastTickedAction = 10;
+		sender.LastTickedAction = (int)ActionType.Idle;
 		// Example: results Running, Running, Success are ticked with init flags true, false,
 		// false, and the next entry is true again.
 		init1 = (tr != Behave.Runtime.BehaveResult.Running);
@@ -1570,7 +1568,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst1)
 			return;
 		init1 = true;
-		sender.ResetAgent(10, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.Idle, sender, string.Empty, 0f);
 		rst1 = false;
 	}
 
@@ -1751,8 +1749,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst3 = true;
 		SetActiveComponent(3);
-		var tr = sender.TickAgent(6, init3, sender, "Tree Restart", 0f); 
-		sender.LastTickedAction = 6;
+		var tr = sender.TickAgent((int)ActionType.Debug, init3, sender, "Tree Restart", 0f); 
+		sender.LastTickedAction = (int)ActionType.Debug;
 		init3 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -1775,7 +1773,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst3)
 			return;
 		init3 = true;
-		sender.ResetAgent(6, sender, "Tree Restart", 0f);
+		sender.ResetAgent((int)ActionType.Debug, sender, "Tree Restart", 0f);
 		rst3 = false;
 	}
 
@@ -1937,8 +1935,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst5 = true;
 		SetActiveComponent(5);
-		var tr = sender.TickAgent(9, init5, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 9;
+		var tr = sender.TickAgent((int)ActionType.Flee, init5, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.Flee;
 		init5 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -1958,7 +1956,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst5)
 			return;
 		init5 = true;
-		sender.ResetAgent(9, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.Flee, sender, string.Empty, 0f);
 		rst5 = false;
 	}
 
@@ -1971,8 +1969,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst6 = true;
 		SetActiveComponent(6);
-		var tr = sender.TickAgent(1, init6, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 1;
+		var tr = sender.TickAgent((int)ActionType.Attack, init6, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.Attack;
 		init6 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -1992,7 +1990,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst6)
 			return;
 		init6 = true;
-		sender.ResetAgent(1, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.Attack, sender, string.Empty, 0f);
 		rst6 = false;
 	}
 
@@ -2381,8 +2379,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst11 = true;
 		SetActiveComponent(11);
-		var tr = sender.TickAgent(4, init11, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 4;
+		var tr = sender.TickAgent((int)ActionType.CmdInterrupt, init11, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.CmdInterrupt;
 		init11 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -2402,7 +2400,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst11)
 			return;
 		init11 = true;
-		sender.ResetAgent(4, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.CmdInterrupt, sender, string.Empty, 0f);
 		rst11 = false;
 	}
 
@@ -2483,8 +2481,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst13 = true;
 		SetActiveComponent(13);
-		var tr = sender.TickAgent(21, init13, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 21;
+		var tr = sender.TickAgent((int)ActionType.Spawn, init13, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.Spawn;
 		init13 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -2504,7 +2502,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst13)
 			return;
 		init13 = true;
-		sender.ResetAgent(21, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.Spawn, sender, string.Empty, 0f);
 		rst13 = false;
 	}
 
@@ -2516,8 +2514,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst14 = true;
 		SetActiveComponent(14);
-		var tr = sender.TickAgent(5, init14, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 5;
+		var tr = sender.TickAgent((int)ActionType.Cower, init14, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.Cower;
 		init14 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -2537,7 +2535,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst14)
 			return;
 		init14 = true;
-		sender.ResetAgent(5, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.Cower, sender, string.Empty, 0f);
 		rst14 = false;
 	}
 
@@ -2581,8 +2579,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst16 = true;
 		SetActiveComponent(16);
-		var tr = sender.TickAgent(22, init16, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 22;
+		var tr = sender.TickAgent((int)ActionType.StunInterrupt, init16, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.StunInterrupt;
 		init16 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -2602,7 +2600,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst16)
 			return;
 		init16 = true;
-		sender.ResetAgent(22, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.StunInterrupt, sender, string.Empty, 0f);
 		rst16 = false;
 	}
 
@@ -2614,8 +2612,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst17 = true;
 		SetActiveComponent(17);
-		var tr = sender.TickAgent(23, init17, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 23;
+		var tr = sender.TickAgent((int)ActionType.Stunned, init17, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.Stunned;
 		init17 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -2635,7 +2633,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst17)
 			return;
 		init17 = true;
-		sender.ResetAgent(23, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.Stunned, sender, string.Empty, 0f);
 		rst17 = false;
 	}
 
@@ -2717,8 +2715,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst19 = true;
 		SetActiveComponent(19);
-		var tr = sender.TickAgent(24, init19, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 24;
+		var tr = sender.TickAgent((int)ActionType.Success, init19, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.Success;
 		init19 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -2738,7 +2736,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst19)
 			return;
 		init19 = true;
-		sender.ResetAgent(24, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.Success, sender, string.Empty, 0f);
 		rst19 = false;
 	}
 
@@ -2750,8 +2748,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst20 = true;
 		SetActiveComponent(20);
-		var tr = sender.TickAgent(13, init20, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 13;
+		var tr = sender.TickAgent((int)ActionType.Merge, init20, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.Merge;
 		init20 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -2771,7 +2769,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst20)
 			return;
 		init20 = true;
-		sender.ResetAgent(13, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.Merge, sender, string.Empty, 0f);
 		rst20 = false;
 	}
 
@@ -2783,8 +2781,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst21 = true;
 		SetActiveComponent(21);
-		var tr = sender.TickAgent(7, init21, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 7;
+		var tr = sender.TickAgent((int)ActionType.EndCmd, init21, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.EndCmd;
 		init21 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -2804,7 +2802,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst21)
 			return;
 		init21 = true;
-		sender.ResetAgent(7, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.EndCmd, sender, string.Empty, 0f);
 		rst21 = false;
 	}
 
@@ -2816,8 +2814,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst22 = true;
 		SetActiveComponent(22);
-		var tr = sender.TickAgent(2, init22, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 2;
+		var tr = sender.TickAgent((int)ActionType.BeginScript, init22, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.BeginScript;
 		init22 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -2837,7 +2835,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst22)
 			return;
 		init22 = true;
-		sender.ResetAgent(2, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.BeginScript, sender, string.Empty, 0f);
 		rst22 = false;
 	}
 
@@ -2946,8 +2944,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst24 = true;
 		SetActiveComponent(24);
-		var tr = sender.TickAgent(16, init24, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 16;
+		var tr = sender.TickAgent((int)ActionType.PlayAnimation, init24, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.PlayAnimation;
 		init24 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -2967,7 +2965,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst24)
 			return;
 		init24 = true;
-		sender.ResetAgent(16, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.PlayAnimation, sender, string.Empty, 0f);
 		rst24 = false;
 	}
 
@@ -2980,8 +2978,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst25 = true;
 		SetActiveComponent(25);
-		var tr = sender.TickAgent(14, init25, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 14;
+		var tr = sender.TickAgent((int)ActionType.MoveToDestination, init25, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.MoveToDestination;
 		init25 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -3001,7 +2999,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst25)
 			return;
 		init25 = true;
-		sender.ResetAgent(14, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.MoveToDestination, sender, string.Empty, 0f);
 		rst25 = false;
 	}
 
@@ -3013,8 +3011,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst26 = true;
 		SetActiveComponent(26);
-		var tr = sender.TickAgent(24, init26, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 24;
+		var tr = sender.TickAgent((int)ActionType.Success, init26, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.Success;
 		init26 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -3034,7 +3032,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst26)
 			return;
 		init26 = true;
-		sender.ResetAgent(24, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.Success, sender, string.Empty, 0f);
 		rst26 = false;
 	}
 
@@ -3115,8 +3113,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst28 = true;
 		SetActiveComponent(28);
-		var tr = sender.TickAgent(18, init28, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 18;
+		var tr = sender.TickAgent((int)ActionType.Reload, init28, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.Reload;
 		init28 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -3136,7 +3134,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst28)
 			return;
 		init28 = true;
-		sender.ResetAgent(18, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.Reload, sender, string.Empty, 0f);
 		rst28 = false;
 	}
 
@@ -3148,8 +3146,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst29 = true;
 		SetActiveComponent(29);
-		var tr = sender.TickAgent(15, init29, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 15;
+		var tr = sender.TickAgent((int)ActionType.PickTarget, init29, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.PickTarget;
 		init29 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -3169,7 +3167,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst29)
 			return;
 		init29 = true;
-		sender.ResetAgent(15, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.PickTarget, sender, string.Empty, 0f);
 		rst29 = false;
 	}
 
@@ -3181,8 +3179,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst30 = true;
 		SetActiveComponent(30);
-		var tr = sender.TickAgent(1, init30, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 1;
+		var tr = sender.TickAgent((int)ActionType.Attack, init30, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.Attack;
 		init30 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -3202,7 +3200,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst30)
 			return;
 		init30 = true;
-		sender.ResetAgent(1, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.Attack, sender, string.Empty, 0f);
 		rst30 = false;
 	}
 
@@ -3339,8 +3337,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst33 = true;
 		SetActiveComponent(33);
-		var tr = sender.TickAgent(7, init33, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 7;
+		var tr = sender.TickAgent((int)ActionType.EndCmd, init33, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.EndCmd;
 		init33 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -3360,7 +3358,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst33)
 			return;
 		init33 = true;
-		sender.ResetAgent(7, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.EndCmd, sender, string.Empty, 0f);
 		rst33 = false;
 	}
 
@@ -3404,8 +3402,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst35 = true;
 		SetActiveComponent(35);
-		var tr = sender.TickAgent(11, init35, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 11;
+		var tr = sender.TickAgent((int)ActionType.InterruptScript, init35, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.InterruptScript;
 		init35 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -3425,7 +3423,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst35)
 			return;
 		init35 = true;
-		sender.ResetAgent(11, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.InterruptScript, sender, string.Empty, 0f);
 		rst35 = false;
 	}
 
@@ -3438,8 +3436,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst36 = true;
 		SetActiveComponent(36);
-		var tr = sender.TickAgent(8, init36, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 8;
+		var tr = sender.TickAgent((int)ActionType.FaceEnemy, init36, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.FaceEnemy;
 		init36 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -3459,7 +3457,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst36)
 			return;
 		init36 = true;
-		sender.ResetAgent(8, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.FaceEnemy, sender, string.Empty, 0f);
 		rst36 = false;
 	}
 
@@ -3471,8 +3469,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst37 = true;
 		SetActiveComponent(37);
-		var tr = sender.TickAgent(14, init37, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 14;
+		var tr = sender.TickAgent((int)ActionType.MoveToDestination, init37, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.MoveToDestination;
 		init37 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -3492,7 +3490,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst37)
 			return;
 		init37 = true;
-		sender.ResetAgent(14, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.MoveToDestination, sender, string.Empty, 0f);
 		rst37 = false;
 	}
 
@@ -3504,8 +3502,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst38 = true;
 		SetActiveComponent(38);
-		var tr = sender.TickAgent(18, init38, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 18;
+		var tr = sender.TickAgent((int)ActionType.Reload, init38, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.Reload;
 		init38 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -3525,7 +3523,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst38)
 			return;
 		init38 = true;
-		sender.ResetAgent(18, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.Reload, sender, string.Empty, 0f);
 		rst38 = false;
 	}
 
@@ -3537,8 +3535,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst39 = true;
 		SetActiveComponent(39);
-		var tr = sender.TickAgent(14, init39, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 14;
+		var tr = sender.TickAgent((int)ActionType.MoveToDestination, init39, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.MoveToDestination;
 		init39 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -3558,7 +3556,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst39)
 			return;
 		init39 = true;
-		sender.ResetAgent(14, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.MoveToDestination, sender, string.Empty, 0f);
 		rst39 = false;
 	}
 
@@ -3638,8 +3636,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst41 = true;
 		SetActiveComponent(41);
-		var tr = sender.TickAgent(8, init41, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 8;
+		var tr = sender.TickAgent((int)ActionType.FaceEnemy, init41, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.FaceEnemy;
 		init41 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -3659,7 +3657,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst41)
 			return;
 		init41 = true;
-		sender.ResetAgent(8, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.FaceEnemy, sender, string.Empty, 0f);
 		rst41 = false;
 	}
 
@@ -3740,8 +3738,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst43 = true;
 		SetActiveComponent(43);
-		var tr = sender.TickAgent(20, init43, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 20;
+		var tr = sender.TickAgent((int)ActionType.ShouldRepeatScript, init43, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.ShouldRepeatScript;
 		init43 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -3761,7 +3759,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst43)
 			return;
 		init43 = true;
-		sender.ResetAgent(20, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.ShouldRepeatScript, sender, string.Empty, 0f);
 		rst43 = false;
 	}
 
@@ -3839,8 +3837,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst45 = true;
 		SetActiveComponent(45);
-		var tr = sender.TickAgent(19, init45, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 19;
+		var tr = sender.TickAgent((int)ActionType.ScriptFailure, init45, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.ScriptFailure;
 		init45 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -3860,7 +3858,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst45)
 			return;
 		init45 = true;
-		sender.ResetAgent(19, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.ScriptFailure, sender, string.Empty, 0f);
 		rst45 = false;
 	}
 
@@ -3940,8 +3938,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst47 = true;
 		SetActiveComponent(47);
-		var tr = sender.TickAgent(3, init47, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 3;
+		var tr = sender.TickAgent((int)ActionType.CancelEnemy, init47, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.CancelEnemy;
 		init47 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -3961,7 +3959,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst47)
 			return;
 		init47 = true;
-		sender.ResetAgent(3, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.CancelEnemy, sender, string.Empty, 0f);
 		rst47 = false;
 	}
 
@@ -3973,8 +3971,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst48 = true;
 		SetActiveComponent(48);
-		var tr = sender.TickAgent(12, init48, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 12;
+		var tr = sender.TickAgent((int)ActionType.IsReadyToMerge, init48, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.IsReadyToMerge;
 		init48 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -3994,7 +3992,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst48)
 			return;
 		init48 = true;
-		sender.ResetAgent(12, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.IsReadyToMerge, sender, string.Empty, 0f);
 		rst48 = false;
 	}
 
@@ -4136,8 +4134,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst51 = true;
 		SetActiveComponent(51);
-		var tr = sender.TickAgent(24, init51, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 24;
+		var tr = sender.TickAgent((int)ActionType.Success, init51, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.Success;
 		init51 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -4157,7 +4155,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst51)
 			return;
 		init51 = true;
-		sender.ResetAgent(24, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.Success, sender, string.Empty, 0f);
 		rst51 = false;
 	}
 
@@ -4169,8 +4167,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst52 = true;
 		SetActiveComponent(52);
-		var tr = sender.TickAgent(24, init52, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 24;
+		var tr = sender.TickAgent((int)ActionType.Success, init52, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.Success;
 		init52 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -4190,7 +4188,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst52)
 			return;
 		init52 = true;
-		sender.ResetAgent(24, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.Success, sender, string.Empty, 0f);
 		rst52 = false;
 	}
 
@@ -4202,8 +4200,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst53 = true;
 		SetActiveComponent(53);
-		var tr = sender.TickAgent(25, init53, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 25;
+		var tr = sender.TickAgent((int)ActionType.TakeInterest, init53, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.TakeInterest;
 		init53 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -4223,7 +4221,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst53)
 			return;
 		init53 = true;
-		sender.ResetAgent(25, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.TakeInterest, sender, string.Empty, 0f);
 		rst53 = false;
 	}
 
@@ -4235,8 +4233,8 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 	{
 		rst54 = true;
 		SetActiveComponent(54);
-		var tr = sender.TickAgent(17, init54, sender, string.Empty, 0f); 
-		sender.LastTickedAction = 17;
+		var tr = sender.TickAgent((int)ActionType.PowerAttack, init54, sender, string.Empty, 0f); 
+		sender.LastTickedAction = (int)ActionType.PowerAttack;
 		init54 = (tr != Behave.Runtime.BehaveResult.Running);
 		if(tr == Behave.Runtime.BehaveResult.Success)
 		{
@@ -4256,7 +4254,7 @@ public class BTCombatBehaviorLibraryT0 : Behave.Runtime.Tree
 		if(!rst54)
 			return;
 		init54 = true;
-		sender.ResetAgent(17, sender, string.Empty, 0f);
+		sender.ResetAgent((int)ActionType.PowerAttack, sender, string.Empty, 0f);
 		rst54 = false;
 	}
 
