@@ -3,6 +3,7 @@ using Behave;
 using Behave.Runtime;
 using TickForward = Behave.Runtime.TickForward;
 using ResetForward = Behave.Runtime.ResetForward;
+using ActionType = BLCombatBehaviorLibrary.ActionType;
 
 /// <summary>
 /// Sequence tree "Follow". MoveToDestination (action id 14) must succeed before FaceEnemy (id 8) is
@@ -81,20 +82,20 @@ public class BTCombatBehaviorLibraryT1 : Behave.Runtime.Tree
 	public override int LastTickedAction { get { return (int)lastTickedAction; } set { lastTickedAction = (BLCombatBehaviorLibrary.ActionType)(lastTicked = value); } }
 	public override int LastTickedDecorator { get { return (int)lastTickedDecorator; } set { lastTickedDecorator = (BLCombatBehaviorLibrary.DecoratorType)(lastTicked = value); } }
 	public override float LastTickTime { get { return lastTickTime; } }
-	public override string Name { get { return (@"Follow"); } }
+	public override string Name { get { return "Follow"; } }
 	public override string ToString() { return Name; }
 	public override int ActiveComponent { get { return activeComponent; } }
 	public override bool TickInit { get { return init; } }
 	public override Tree ActiveReferenceTree { get { return activeReferenceTree; } }
-	public override int DataSize { get { return (46); } }
-	public override bool DebugAvailable { get { return (false); } }
+	public override int DataSize { get { return 46; } }
+	public override bool DebugAvailable { get { return false; } }
 	public override byte[] AssetData { get { return null; } }
 	public override bool Plugged { get { return true; } set { } }
 
 	private void SetActiveComponent(int id)
 	{
 		activeComponent = id;
-		activeReferenceTree = ((null));
+		activeReferenceTree = null;
 	}
 
 	public override BehaveResult Tick(IAgent agent, Tree sender, object data)
@@ -139,10 +140,9 @@ public class BTCombatBehaviorLibraryT1 : Behave.Runtime.Tree
 	{
 		BehaveResult result = BehaveResult.Success;
 		activeID = id; this.init = init; activeStringParameter = stringParameter; activeFloatParameter = floatParameter;
-		int pathId = id;
-		switch (pathId)
+		switch (id)
 		{
-			case 14: // MoveToDestinationAction
+			case (int)ActionType.MoveToDestination:
 				// init is true only on an action's first tick after a start or reset, so only then
 				// is the init hook consulted. A Failure from it skips the tick hook entirely. Any
 				// other result goes on to tick in the same call.
@@ -159,7 +159,7 @@ public class BTCombatBehaviorLibraryT1 : Behave.Runtime.Tree
 					result = sender.ActiveAgent.Tick(sender);
 				}
 				break;
-			case 8: // FaceEnemyAction
+			case (int)ActionType.FaceEnemy:
 				if (init && AIFFaceEnemy != null && AIFFaceEnemy(sender) == BehaveResult.Failure)
 				{
 					result = BehaveResult.Failure; // Init ForwardDelegate tells us not to run this action
@@ -175,7 +175,7 @@ public class BTCombatBehaviorLibraryT1 : Behave.Runtime.Tree
 				break;
 			// Ids other than 14 and 8 are not part of this tree.
 			default:
-				Resources.LogError((@"Tree evaluation error: Invalid ID: ") + id);
+				Resources.LogError("Tree evaluation error: Invalid ID: " + id);
 				result = BehaveResult.Failure;
 				break;
 		}
@@ -189,10 +189,9 @@ public class BTCombatBehaviorLibraryT1 : Behave.Runtime.Tree
 		activeID = id;
 		activeStringParameter = stringParameter;
 		activeFloatParameter = floatParameter;
-		int pathId = id;
-		switch (pathId)
+		switch (id)
 		{
-			case 14: // MoveToDestinationAction
+			case (int)ActionType.MoveToDestination:
 				// A reset hook replaces the agent's Reset for that action rather than running in
 				// addition to it.
 				if (ARFMoveToDestination != null)
@@ -202,7 +201,7 @@ public class BTCombatBehaviorLibraryT1 : Behave.Runtime.Tree
 					return;
 				}
 				break;
-			case 8: // FaceEnemyAction
+			case (int)ActionType.FaceEnemy:
 				if (ARFFaceEnemy != null)
 				{
 					ARFFaceEnemy(sender);
@@ -217,13 +216,12 @@ public class BTCombatBehaviorLibraryT1 : Behave.Runtime.Tree
 
 	public override bool SetInitForward(int id, TickForward init)
 	{
-		int pathId = id;
-		switch (pathId)
+		switch (id)
 		{
-			case 14: // MoveToDestinationAction
+			case (int)ActionType.MoveToDestination:
 				AIFMoveToDestination = init;
 				break;
-			case 8: // FaceEnemyAction
+			case (int)ActionType.FaceEnemy:
 				AIFFaceEnemy = init;
 				break;
 			default:
@@ -235,13 +233,12 @@ public class BTCombatBehaviorLibraryT1 : Behave.Runtime.Tree
 
 	public override bool SetTickForward(int id, TickForward tick)
 	{
-		int pathId = id;
-		switch (pathId)
+		switch (id)
 		{
-			case 14: // MoveToDestinationAction
+			case (int)ActionType.MoveToDestination:
 				ATFMoveToDestination = tick;
 				break;
-			case 8: // FaceEnemyAction
+			case (int)ActionType.FaceEnemy:
 				ATFFaceEnemy = tick;
 				break;
 			default:
@@ -252,13 +249,12 @@ public class BTCombatBehaviorLibraryT1 : Behave.Runtime.Tree
 
 	public override bool SetResetForward(int id, ResetForward reset)
 	{
-		int pathId = id;
-		switch (pathId)
+		switch (id)
 		{
-			case 14: // MoveToDestinationAction
+			case (int)ActionType.MoveToDestination:
 				ARFMoveToDestination = reset;
 				break;
-			case 8: // FaceEnemyAction
+			case (int)ActionType.FaceEnemy:
 				ARFFaceEnemy = reset;
 				break;
 			default:
@@ -271,8 +267,8 @@ public class BTCombatBehaviorLibraryT1 : Behave.Runtime.Tree
 	{
 		if (target != null)
 		{
-			base.ReflectForwards(target, 14, "MoveToDestinationAction");
-			base.ReflectForwards(target, 8, "FaceEnemyAction");
+			base.ReflectForwards(target, (int)ActionType.MoveToDestination, "MoveToDestinationAction");
+			base.ReflectForwards(target, (int)ActionType.FaceEnemy, "FaceEnemyAction");
 		}
 	}
 
@@ -355,8 +351,8 @@ public class BTCombatBehaviorLibraryT1 : Behave.Runtime.Tree
 		rst1 = true;
 		SetActiveComponent(1);
 		// Dispatched through sender, so the hooks of the tree doing the ticking handle the action.
-		BehaveResult result = sender.TickAgent(14, init1, sender, string.Empty, 0.0f);
-		sender.LastTickedAction = 14;
+		BehaveResult result = sender.TickAgent((int)ActionType.MoveToDestination, init1, sender, string.Empty, 0.0f);
+		sender.LastTickedAction = (int)ActionType.MoveToDestination;
 		// While the action runs, init1 stays false, so the init hook fires once per run rather
 		// than on every tick.
 		init1 = result != BehaveResult.Running;
@@ -382,7 +378,7 @@ public class BTCombatBehaviorLibraryT1 : Behave.Runtime.Tree
 			return;
 		}
 		init1 = true;
-		sender.ResetAgent(14, sender, string.Empty, 0.0f);
+		sender.ResetAgent((int)ActionType.MoveToDestination, sender, string.Empty, 0.0f);
 		rst1 = false;
 	}
 
@@ -390,8 +386,8 @@ public class BTCombatBehaviorLibraryT1 : Behave.Runtime.Tree
 	{
 		rst2 = true;
 		SetActiveComponent(2);
-		BehaveResult result = sender.TickAgent(8, init2, sender, string.Empty, 0.0f);
-		sender.LastTickedAction = 8;
+		BehaveResult result = sender.TickAgent((int)ActionType.FaceEnemy, init2, sender, string.Empty, 0.0f);
+		sender.LastTickedAction = (int)ActionType.FaceEnemy;
 		init2 = result != BehaveResult.Running;
 		if (result == BehaveResult.Success)
 		{
@@ -413,7 +409,7 @@ public class BTCombatBehaviorLibraryT1 : Behave.Runtime.Tree
 			return;
 		}
 		init2 = true;
-		sender.ResetAgent(8, sender, string.Empty, 0.0f);
+		sender.ResetAgent((int)ActionType.FaceEnemy, sender, string.Empty, 0.0f);
 		rst2 = false;
 	}
 }
