@@ -49,12 +49,12 @@ public class BaseSpawner : MonoBehaviour
 
 	protected virtual void OnSpawned(GameObject spawned, int groupId)
 	{
-		Transform transform = this.parentSpawnedTo;
-		if (transform == null)
+		Transform parent = this.parentSpawnedTo;
+		if (parent == null)
 		{
-			transform = base.transform;
+			parent = base.transform;
 		}
-		spawned.transform.parent = transform;
+		spawned.transform.parent = parent;
 	}
 
 	protected virtual GameObject SelectPrefab()
@@ -64,35 +64,35 @@ public class BaseSpawner : MonoBehaviour
 
 	public virtual void Spawn()
 	{
-		SpawnPattern component = GetComponent<SpawnPattern>();
-		if (component == null)
+		SpawnPattern spawnPattern = GetComponent<SpawnPattern>();
+		if (spawnPattern == null)
 		{
 			mLogger.Warn("No SpawnPattern attached.");
 			return;
 		}
-		Vector3[] pattern = component.GetPattern();
+		Vector3[] pattern = spawnPattern.GetPattern();
 		if (pattern == null)
 		{
 			return;
 		}
-		Vector3[] array = component.GetPattern();
-		for (int i = 0; i < array.Length; i++)
+		Vector3[] positions = spawnPattern.GetPattern();
+		for (int i = 0; i < positions.Length; i++)
 		{
-			Vector3 position = array[i];
+			Vector3 position = positions[i];
 			// Readiness is checked per position, so a pattern may be only partly filled.
 			if (!IsReadyToSpawn())
 			{
 				break;
 			}
-			GameObject gameObject = UnityEngine.Object.Instantiate(SelectPrefab(), position, base.transform.rotation) as GameObject;
-			if (gameObject != null)
+			GameObject spawned = UnityEngine.Object.Instantiate(SelectPrefab(), position, base.transform.rotation) as GameObject;
+			if (spawned != null)
 			{
 				// OnSpawned runs before Spawned, so listeners receive an object that is already
 				// parented and configured.
-				OnSpawned(gameObject, mGroupID);
+				OnSpawned(spawned, mGroupID);
 				if (Spawned != null)
 				{
-					Spawned(gameObject, mGroupID);
+					Spawned(spawned, mGroupID);
 				}
 			}
 		}
