@@ -199,8 +199,8 @@ public class ActionOnEvent : MonoBehaviour {
 
                     // Each unit draws its own random path. The int upper bound is exclusive, so
                     // every index is valid.
-                    int y = UnityEngine.Random.Range(0, paths.Length);
-                    seqBehavior.scriptedSequence = paths[y];
+                    int pathIndex = UnityEngine.Random.Range(0, paths.Length);
+                    seqBehavior.scriptedSequence = paths[pathIndex];
                     seqBehavior.enabled = true;
                     seqBehavior.isInterruptible = isInterruptible;
                 }

@@ -110,8 +110,8 @@ public class AssignSequenceOnEvent : MonoBehaviour {
 						seqBehavior = units[i].gameObject.AddComponent<SequenceBehavior>();
 					}
 					
-					int y = UnityEngine.Random.Range(0, paths.Length);
-					seqBehavior.scriptedSequence = paths[y];
+					int pathIndex = UnityEngine.Random.Range(0, paths.Length);
+					seqBehavior.scriptedSequence = paths[pathIndex];
 					seqBehavior.enabled = true;
 					seqBehavior.isInterruptible = isInterruptible;
 				}
