@@ -34,7 +34,7 @@ public class AISpawnSingleUnitOnDestruction : MonoBehaviour {
 		destructible.RattleEvent += new System.Action<Destructible>(OnRattle);
 	}
 	
-	void OnRattle(Destructible obj) {
+	void OnRattle(Destructible destructible) {
 		if (unitIndex == -1) {
 			if (unitPrefabs.Length > 0) {
 				// With the default 0.2, about 80% of first rattles pick a unit.
@@ -72,7 +72,7 @@ public class AISpawnSingleUnitOnDestruction : MonoBehaviour {
 		}
 	}
 	
-	void OnDestruct(Destructible obj) {
+	void OnDestruct(Destructible destructible) {
 		// If destruction comes without a prior rattle, the index is still -1 and no unit spawns.
 		if (unitIndex >= 0) {
 			GameObject unit = Instantiate(unitPrefabs[unitIndex], spawnPoint, Quaternion.identity) as GameObject;
