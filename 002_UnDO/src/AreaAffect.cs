@@ -57,7 +57,7 @@ public class AreaAffect : MonoBehaviour
     {
         // pollFrequency 4 gives 0.25 s between ticks. A value of 0 gives an infinite wait, so no
         // tick and no cleanup ever run.
-        float sleepTime = (1.0f / ((float)pollFrequency));
+        float sleepTime = (1.0f / pollFrequency);
         while (running)
         {
             // The wait comes before each tick and running is checked only after it, so one tick
