@@ -481,11 +481,11 @@ public class BaseCharacter : MonoBehaviour
         }
     }
 
-    public void EnableFollowHUD(bool val)
+    public void EnableFollowHUD(bool isEnabled)
     {
         if (mFollowHud != null)
         {
-            mFollowHud.SetEnabled(val);
+            mFollowHud.SetEnabled(isEnabled);
         }
     }
 }
