@@ -534,7 +534,7 @@ public class CombatAgent: BACombatBehaviorLibrary_NewCombatAgentBlueprint
             return BehaveResult.Success;
 
         // Re-ticks every frame until facing within 4 degrees.
-        NextTick(0);
+        NextTick(FREQ_INSTANT);
         return BehaveResult.Running;
     }
 
@@ -915,8 +915,8 @@ public class CombatAgent: BACombatBehaviorLibrary_NewCombatAgentBlueprint
         }
 
         // Interruptable script
-        SequenceBehavior test = GetComponent<SequenceBehavior>();
-        if (test != null && test.IsReady())
+        SequenceBehavior sequence = GetComponent<SequenceBehavior>();
+        if (sequence != null && sequence.IsReady())
         {
             mLogger.Debug("SequenceBehavior interrupt");
             return true;
@@ -941,8 +941,8 @@ public class CombatAgent: BACombatBehaviorLibrary_NewCombatAgentBlueprint
     public override BehaveResult TickShouldRepeatScriptAction(Tree sender)
     {
         // Leading conditional to end idle state if for seqbehaviors
-        SequenceBehavior test = GetComponent<SequenceBehavior>();
-        if (test != null && test.IsReady())
+        SequenceBehavior sequence = GetComponent<SequenceBehavior>();
+        if (sequence != null && sequence.IsReady())
         {
             mLogger.Debug("TickShouldRepeatScript success");
             TickNextFrame();
@@ -1439,11 +1439,11 @@ public class CombatAgent: BACombatBehaviorLibrary_NewCombatAgentBlueprint
                 mFleeActivity = gameObject.AddComponent<FleeActivity>();
                 aggro = AggroLevel.Flee;
             }
-            NextTick(0.0f);
+            NextTick(FREQ_INSTANT);
         }
         else
         {
-            NextTick(0.0f);
+            NextTick(FREQ_INSTANT);
         }
 
         return reloadState;
