@@ -73,8 +73,8 @@ public class GameSessionManager : MonoBehaviour
     public void addBrains(int amount)
     {
         // brains is assigned here and again in setBrains. Both writes hold the same sum.
-        int foo = brains += amount;
-        setBrains(foo);
+        int newBrains = brains += amount;
+        setBrains(newBrains);
     }
 
     public bool removeBrains(int amount)
@@ -88,8 +88,8 @@ public class GameSessionManager : MonoBehaviour
         // unchanged.
         if (amount <= brains)
         {
-            int foo = brains -= amount;
-            setBrains(foo);
+            int newBrains = brains -= amount;
+            setBrains(newBrains);
             return true;
         }
         return false;
