@@ -20,9 +20,9 @@ public class FleshReward : MonoBehaviour {
 			int fleshCalculation = Random.Range (fleshRewardMin, fleshRewardMax);
 			(PlayerManager.Instance as RtsPlayerManager).addFlesh (fleshCalculation);
 			if (particlesObjects.Length > 0) {
-				foreach (GameObject obj in particlesObjects) {
-					if (obj != null) {
-						Instantiate (obj, transform.position, Quaternion.identity);
+				foreach (GameObject particlesObject in particlesObjects) {
+					if (particlesObject != null) {
+						Instantiate (particlesObject, transform.position, Quaternion.identity);
 					}
 				}
 			}

@@ -29,9 +29,9 @@ public class GoalDestroyObjects : BaseGoal
 
     //In the event we need to populate this list from another class
     //this allows us to bypass the Inspector hookup.
-    public void AddObjectToDestroyList(Destructible obj)
+    public void AddObjectToDestroyList(Destructible destructible)
     {
-        destroyList.Add(obj);
+        destroyList.Add(destructible);
     }
 
     protected override void OnStart()
@@ -63,16 +63,16 @@ public class GoalDestroyObjects : BaseGoal
     /// try to match the other objects down...down to zero.
     /// Like a reverse count.
     /// </summary>
-    /// <param name="obj"></param>
-    private void AnotherOneBitesTheDust(Destructible obj)
+    /// <param name="destructible"></param>
+    private void AnotherOneBitesTheDust(Destructible destructible)
     {
         // Events from unlisted objects skip removal but still reach the empty check.
-        if (destroyList.Contains(obj))
+        if (destroyList.Contains(destructible))
         {
             //remove this particular object
-            destroyList.Remove(obj);
+            destroyList.Remove(destructible);
             // Once counted, the object stops reporting, so a second event from it is not heard.
-            obj.DestructEvent -= AnotherOneBitesTheDust;
+            destructible.DestructEvent -= AnotherOneBitesTheDust;
         }
 
         //If the list is empty, we are done.
