@@ -98,7 +98,7 @@ public class ConsumeFleshWeapon : MeleeWeapon
         else
         {   // get some food - do a bite!
             // fleshPerBite damage per bite; 10 by default.
-            DoDamage(target, (float)fleshPerBite);
+            DoDamage(target, fleshPerBite);
 
             if (!target.IsAlive)
             {
