@@ -15,12 +15,12 @@ public class GoalKillAllHumans : BaseGoal
     {
         // Assumes the player manager is an RtsPlayerManager, or the cast throws.
         var playerUnits = ((RtsPlayerManager)PlayerManager.Instance).GetControlledZombies();
-        List<BaseCharacter> players = PlayerManager.Instance.Units;
-        if (playerUnits != null && players != null)
+        List<BaseCharacter> allUnits = PlayerManager.Instance.Units;
+        if (playerUnits != null && allUnits != null)
         {
             // Compares counts only. Completes once every unit in Units is matched in number by
             // controlled zombies.
-            if (playerUnits.Count == players.Count && !IsComplete())
+            if (playerUnits.Count == allUnits.Count && !IsComplete())
             {
                 SetCompleted();
             }
