@@ -45,12 +45,12 @@ public class Mission01_Timer : MonoBehaviour
 		}
 	}
 	
-	string FormatCounterString( double val ) 
+	string FormatCounterString( double seconds ) 
 	{	
 		string result;
 		
 		// Minutes wrap at 60, so 3725 seconds shows "02:05".
-		TimeSpan t = TimeSpan.FromSeconds( val );
+		TimeSpan t = TimeSpan.FromSeconds( seconds );
 		 result = string.Format("{0:D2}:{1:D2}",t.Minutes,t.Seconds); 	 
 		return result;
 	}
