@@ -118,15 +118,15 @@ public class Mission02 : MonoBehaviour
 	/// <summary>
 	/// Spawned police search out to 100 and chase instead of waiting.
 	/// </summary>
-	void GoGetEm( GameObject obj, int groupID )
+	void GoGetEm( GameObject unit, int groupID )
 	{
-		var senserooni = obj.GetComponent<SenseEnemies>();
+		var senserooni = unit.GetComponent<SenseEnemies>();
 		
 		if(senserooni != null)
 		{
 			senserooni.searchRange = 100;
 		}
-		var combat = obj.GetComponent<CombatAgent>();
+		var combat = unit.GetComponent<CombatAgent>();
 		if( combat != null )
 		{
 			combat.aggro = CombatAgent.AggroLevel.Chase;

@@ -18,9 +18,9 @@ public class Mission03_SpeedMutatePopupHandler : MonoBehaviour
 	/// </summary>
 	private void OnEnable()
 	{
-		var obj = GameObject.Find("01_MutateButtonSpeed");
-		if(obj != null)
-			_speedMutateButton = obj.GetComponent<MutateButtonHandler>();
+		var buttonObj = GameObject.Find("01_MutateButtonSpeed");
+		if(buttonObj != null)
+			_speedMutateButton = buttonObj.GetComponent<MutateButtonHandler>();
 
 		if(_speedMutateButton != null)
 			_speedMutateButton.MutateEvent += OnMutation;
