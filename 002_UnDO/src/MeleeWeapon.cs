@@ -119,7 +119,7 @@ public class MeleeWeapon : BaseWeapon
 
     public override void DoDamage(BaseCharacter target)
     {
-        DoDamage(target, (float)this.damage);
+        DoDamage(target, this.damage);
         
         if (_attackingBoneRightHand != null && bloodEffectSmall != null && bloodEffectLarge != null)
         {

@@ -55,7 +55,7 @@ public class MissionBonusManager : MonoBehaviour {
 		}
 		
 		// update bonus list from script
-		bonuses.AddRange(GetComponentsInChildren<MissionBonus>() as MissionBonus[]);
+		bonuses.AddRange(GetComponentsInChildren<MissionBonus>());
 		if(bonuses.Count == 0)
 			Debug.LogError("MissionBonusManager: Could not find any bonuses!");
 		else
