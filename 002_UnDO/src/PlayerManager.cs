@@ -119,8 +119,8 @@ public class PlayerManager : MonoBehaviour {
                 // just a null validity check here to silence the double-destroy edge case.
                 if (unit != null)
                 {
-                    Commandable comp = unit.GetComponent<Commandable>();
-                    if (comp != null && !mCommandableUnits.Contains(unit))
+                    Commandable commandable = unit.GetComponent<Commandable>();
+                    if (commandable != null && !mCommandableUnits.Contains(unit))
                     {
                         mCommandableUnits.Add(unit);
                     }
@@ -325,18 +325,18 @@ public class PlayerManager : MonoBehaviour {
                 break;
         }
 
-        GameObject obj = Instantiate(prefab) as GameObject;
-        obj.transform.position = pos;
-        obj.transform.localEulerAngles = rotation;
+        GameObject zombie = Instantiate(prefab) as GameObject;
+        zombie.transform.position = pos;
+        zombie.transform.localEulerAngles = rotation;
         mLogger.Debug("SpawnZombie: Spawning controlled zombie.  entityId[" + id + "]  unitTag[" + unitTag + "]");
         // In this class this only logs; registering the unit is up to a subclass.
-        AddControlledZombie(obj.GetComponent<BaseCharacter>());
+        AddControlledZombie(zombie.GetComponent<BaseCharacter>());
 
 
-        SoundData soundData = obj.GetComponent<SoundData>();
+        SoundData soundData = zombie.GetComponent<SoundData>();
         if (soundData != null)
         {
-            SoundManager.Instance.PlaySound(soundData, obj.audio);
+            SoundManager.Instance.PlaySound(soundData, zombie.audio);
         }
         else
         {
