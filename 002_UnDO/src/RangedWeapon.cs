@@ -62,12 +62,12 @@ public class RangedWeapon : BaseWeapon
 		
 		if (_didHitObstruction)
 		{
-			RaycastHit temp;
+			RaycastHit hit;
 			_didHitObstruction =
-				CheckForObstruction(_targetOrigin, out temp);
+				CheckForObstruction(_targetOrigin, out hit);
 			if (_didHitObstruction)
 			{
-				mLogger.Debug("Target obstructed by " + temp.collider);
+				mLogger.Debug("Target obstructed by " + hit.collider);
 				return BeginAttackResult.CannotReachTarget;
 			}
 		}
