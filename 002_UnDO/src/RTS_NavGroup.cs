@@ -27,17 +27,17 @@ public class NavGroup : IComparer<NavNode> {
     public void SetNavGroup(List<Commandable> navGroup) {
         
         // Find the group center
-        Vector3 group = Vector3.zero;
+        Vector3 groupCenter = Vector3.zero;
         foreach (Commandable c in navGroup) {
-            group += c.transform.position;
+            groupCenter += c.transform.position;
         }
-        group /= (float)navGroup.Count;
+        groupCenter /= navGroup.Count;
         
         // Initialize nodes
         mNodes = new List<NavNode>();
         foreach (Commandable c in navGroup) {
             NavNode node = new NavNode();
-            node.transform = c.transform.position - group;
+            node.transform = c.transform.position - groupCenter;
             node.radius = c.NavAgent.radius;
             node.agent = c;
             mNodes.Add(node);
