@@ -211,9 +211,9 @@ public class PopupMenuGui : MonoBehaviour {
 		// x and y are offset, and z stays at center.z.
 		float x = radius * Mathf.Sin(angle * Mathf.Deg2Rad);
 		float y = radius * Mathf.Cos(angle * Mathf.Deg2Rad);
-		Vector3 v = new Vector3(x, y, 0.0f);
-		Vector3 v2 = new Vector3(center.x, center.y, center.z);
-		v2 += v;
-		return v2;
+		Vector3 offset = new Vector3(x, y, 0.0f);
+		Vector3 position = new Vector3(center.x, center.y, center.z);
+		position += offset;
+		return position;
 	}
 }
