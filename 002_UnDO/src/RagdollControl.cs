@@ -179,9 +179,9 @@ public class RagdollControl : MonoBehaviour
 
 		for(int i = 0; i < destTransform.childCount; i++) {
 			Transform child = destTransform.GetChild(i);
-			Transform for_child = null;
-			if(childNames.TryGetValue(child.name, out for_child)) {
-				CopyTransforms(for_child, child);
+			Transform origChild = null;
+			if(childNames.TryGetValue(child.name, out origChild)) {
+				CopyTransforms(origChild, child);
 			}
 		}
 	}
