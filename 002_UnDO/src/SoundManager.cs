@@ -74,10 +74,10 @@ public class SoundManager : MonoBehaviour
 	public void OnSpawnPlayer()
 	{
 		this.RegisterForCombatEvents();
-		GameObject gameObject = GameObject.Find("StreamingSong");
-		if (gameObject != null)
+		GameObject streamingSongObject = GameObject.Find("StreamingSong");
+		if (streamingSongObject != null)
 		{
-			this.streamingSong = gameObject.GetComponent<AudioSource>();
+			this.streamingSong = streamingSongObject.GetComponent<AudioSource>();
 			if (this.streamingSong != null)
 			{
 				// The song's authored volume becomes the fade target for FadeUp.
@@ -93,37 +93,37 @@ public class SoundManager : MonoBehaviour
 		{
 			mLogger.Warn("SoundManager: OnSpawnPlayer: Could not get streamingSongObject!");
 		}
-		GameObject gameObject2 = GameObject.Find("level_info");
-		if (gameObject2 != null)
+		GameObject levelInfoObject = GameObject.Find("level_info");
+		if (levelInfoObject != null)
 		{
-			LevelInfo component = gameObject2.GetComponent<LevelInfo>();
-			if (component != null)
+			LevelInfo levelInfo = levelInfoObject.GetComponent<LevelInfo>();
+			if (levelInfo != null)
 			{
 				// Level values replace the defaults only when positive, so a 0 in LevelInfo keeps
 				// the default.
-				if (component.streamingSongExpirationInitial > 0)
+				if (levelInfo.streamingSongExpirationInitial > 0)
 				{
-					this.streamingSongExpirationInitial = (float)component.streamingSongExpirationInitial;
+					this.streamingSongExpirationInitial = levelInfo.streamingSongExpirationInitial;
 				}
-				if (component.streamingSongExpirationTime > 0f)
+				if (levelInfo.streamingSongExpirationTime > 0f)
 				{
-					this.streamingSongExpirationTime = component.streamingSongExpirationTime;
+					this.streamingSongExpirationTime = levelInfo.streamingSongExpirationTime;
 				}
-				if (component.streamingSongFadeUpDuration > 0f)
+				if (levelInfo.streamingSongFadeUpDuration > 0f)
 				{
-					this.streamingSongFadeUpDuration = component.streamingSongFadeUpDuration;
+					this.streamingSongFadeUpDuration = levelInfo.streamingSongFadeUpDuration;
 				}
-				if (component.streamingSongFadeOutDuration > 0f)
+				if (levelInfo.streamingSongFadeOutDuration > 0f)
 				{
-					this.streamingSongFadeOutDuration = component.streamingSongFadeOutDuration;
+					this.streamingSongFadeOutDuration = levelInfo.streamingSongFadeOutDuration;
 				}
-				if (component.streamingSongRequestCutoff > 0f)
+				if (levelInfo.streamingSongRequestCutoff > 0f)
 				{
-					this.streamingSongRequestCutoff = component.streamingSongRequestCutoff;
+					this.streamingSongRequestCutoff = levelInfo.streamingSongRequestCutoff;
 				}
-				if (component.minimumZombiesForStreamingSong > 0)
+				if (levelInfo.minimumZombiesForStreamingSong > 0)
 				{
-					this.minimumZombiesForStreamingSong = component.minimumZombiesForStreamingSong;
+					this.minimumZombiesForStreamingSong = levelInfo.minimumZombiesForStreamingSong;
 				}
 			}
 		}
@@ -158,15 +158,14 @@ public class SoundManager : MonoBehaviour
 	{
 		if (this.soundAtPositionPrefab != null)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(this.soundAtPositionPrefab, position, Quaternion.identity) as GameObject;
-			gameObject.transform.parent = mSoundAtPositionPrefab_Parent;
+			GameObject soundObject = UnityEngine.Object.Instantiate(this.soundAtPositionPrefab, position, Quaternion.identity) as GameObject;
+			soundObject.transform.parent = mSoundAtPositionPrefab_Parent;
 			if (autoDestruct)
 			{
-				AudioSourceDestructor audioSourceDestructor = gameObject.AddComponent<AudioSourceDestructor>() as AudioSourceDestructor;
+				AudioSourceDestructor audioSourceDestructor = soundObject.AddComponent<AudioSourceDestructor>();
 				audioSourceDestructor.minimumLifetime = 0.5f;
 			}
-			AudioSource component = gameObject.GetComponent<AudioSource>();
-			return component;
+			return soundObject.GetComponent<AudioSource>();
 		}
 		return this.audio;
 	}
@@ -175,15 +174,14 @@ public class SoundManager : MonoBehaviour
 	{
 		if (prefab != null)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(prefab, position, Quaternion.identity) as GameObject;
-			gameObject.transform.parent = mSoundAtPositionPrefab_Parent;
+			GameObject soundObject = UnityEngine.Object.Instantiate(prefab, position, Quaternion.identity) as GameObject;
+			soundObject.transform.parent = mSoundAtPositionPrefab_Parent;
 			if (autoDestruct)
 			{
-				AudioSourceDestructor audioSourceDestructor = gameObject.AddComponent<AudioSourceDestructor>() as AudioSourceDestructor;
+				AudioSourceDestructor audioSourceDestructor = soundObject.AddComponent<AudioSourceDestructor>();
 				audioSourceDestructor.minimumLifetime = 0.5f;
 			}
-			AudioSource component = gameObject.GetComponent<AudioSource>();
-			return component;
+			return soundObject.GetComponent<AudioSource>();
 		}
 		return this.audio;
 	}
@@ -237,14 +235,14 @@ public class SoundManager : MonoBehaviour
 	/// </summary>
 	public AudioClip PlayRandomAudioClip(AudioClip[] sounds, AudioSource source)
 	{
-		int num = 0;
+		int index = 0;
 		if (sounds.Length > 1)
 		{
-			num = UnityEngine.Random.Range(0, sounds.Length);
+			index = UnityEngine.Random.Range(0, sounds.Length);
 		}
-		if (sounds[num] != null)
+		if (sounds[index] != null)
 		{
-			AudioClip audioClip = sounds[num];
+			AudioClip audioClip = sounds[index];
 			float volume = this.OwnVolume(source);
 			source.volume = volume * this.mOptionsMusicVolume;
 			source.clip = audioClip;
@@ -545,12 +543,12 @@ public class SoundManager : MonoBehaviour
 		{
 			if (baseCharacter != null)
 			{
-				CombatBehavior component = baseCharacter.GetComponent<CombatBehavior>();
-				Commandable component2 = baseCharacter.GetComponent<Commandable>();
-				if (component != null && component2 != null)
+				CombatBehavior combatBehavior = baseCharacter.GetComponent<CombatBehavior>();
+				Commandable commandable = baseCharacter.GetComponent<Commandable>();
+				if (combatBehavior != null && commandable != null)
 				{
-					component.AttackHappened += new OnAttackEventHandler(this.OnAttack);
-					component.SetEnemyHappened += new Action(this.OnSetEnemy);
+					combatBehavior.AttackHappened += new OnAttackEventHandler(this.OnAttack);
+					combatBehavior.SetEnemyHappened += new Action(this.OnSetEnemy);
 				}
 			}
 		}
@@ -559,11 +557,11 @@ public class SoundManager : MonoBehaviour
 
 	private void OneMoreZombie(GameObject zombie)
 	{
-		CombatBehavior component = zombie.GetComponent<CombatBehavior>();
-		if (component != null)
+		CombatBehavior combatBehavior = zombie.GetComponent<CombatBehavior>();
+		if (combatBehavior != null)
 		{
-			component.AttackHappened += new OnAttackEventHandler(this.OnAttack);
-			component.SetEnemyHappened += new Action(this.OnSetEnemy);
+			combatBehavior.AttackHappened += new OnAttackEventHandler(this.OnAttack);
+			combatBehavior.SetEnemyHappened += new Action(this.OnSetEnemy);
 		}
 		else
 		{
@@ -588,28 +586,28 @@ public class SoundManager : MonoBehaviour
 	/// </summary>
 	public void RequestStreamingSong()
 	{
-		List<float> list = new List<float>();
+		List<float> expiredRequests = new List<float>();
 		this.streamingSongRequestQueue.Add(Time.time);
 		if (this.streamingSongRequestQueue.Count > 1)
 		{
 			List<float>.Enumerator enumerator = this.streamingSongRequestQueue.GetEnumerator();
 			while (enumerator.MoveNext())
 			{
-				float current = enumerator.Current;
-				if (Time.time - current > 10f)
+				float requestTime = enumerator.Current;
+				if (Time.time - requestTime > 10f)
 				{
-					list.Add(current);
+					expiredRequests.Add(requestTime);
 				}
 			}
-			List<float>.Enumerator enumerator2 = list.GetEnumerator();
-			while (enumerator2.MoveNext())
+			List<float>.Enumerator expiredEnumerator = expiredRequests.GetEnumerator();
+			while (expiredEnumerator.MoveNext())
 			{
-				float item = enumerator2.Current;
-				this.streamingSongRequestQueue.Remove(item);
+				float expiredTime = expiredEnumerator.Current;
+				this.streamingSongRequestQueue.Remove(expiredTime);
 			}
-			float count = (float)PlayerManager.Instance.CommandableUnits.Count;
+			float count = PlayerManager.Instance.CommandableUnits.Count;
 			// minimumZombiesForStreamingSong is at least 1, so an empty unit list never passes.
-			if ((float)this.streamingSongRequestQueue.Count / count >= this.streamingSongRequestCutoff && count >= (float)this.minimumZombiesForStreamingSong)
+			if (this.streamingSongRequestQueue.Count / count >= this.streamingSongRequestCutoff && count >= this.minimumZombiesForStreamingSong)
 			{
 				this.FadeInStreamingSong(this.streamingSongFadeUpDuration);
 			}
