@@ -574,15 +574,15 @@ public abstract class RtsControls : MonoBehaviour {
         RaycastHit hit;
         // The raycast runs before the HUD test, so a click that hits nothing returns without
         // checking the HUD.
-        GameObject obj = Raycast(pos, out hit);
-        if(obj == null) return false;
+        GameObject hitObject = Raycast(pos, out hit);
+        if(hitObject == null) return false;
 
         if (IsInHud(pos)) {
             mLogger.Debug("Ignore NGUI click hit");
             return false;
         }
 
-        BaseCharacter unit = obj.GetComponent<BaseCharacter>();
+        BaseCharacter unit = hitObject.GetComponent<BaseCharacter>();
         if(unit == null) {
             // A ground click ends the pending pick only when GroundSelected accepts the point;
             // otherwise the pick stays open.
@@ -610,14 +610,14 @@ public abstract class RtsControls : MonoBehaviour {
         RaycastHit hit;
 
         // If we didn't hit anything (e.g. an NGUI object), return immediately.
-        GameObject obj = Raycast(pos, out hit);
-        if(null == obj){
+        GameObject hitObject = Raycast(pos, out hit);
+        if(null == hitObject){
             mLogger.Warn("RtsControls: ActionClick had no raycast intersection");
             return false;
         }
 
         //this isn't really an action click... but works for now
-        BaseCharacter clickedCharacter = obj.GetComponent<BaseCharacter>();
+        BaseCharacter clickedCharacter = hitObject.GetComponent<BaseCharacter>();
         // A disabled character is treated like ground, which turns the click into a move order.
         if(null != clickedCharacter && !clickedCharacter.enabled) {
             clickedCharacter = null;
@@ -651,7 +651,7 @@ public abstract class RtsControls : MonoBehaviour {
         for (int i = 0; i < selectedUnits.Count; ++i) 
         {
             // The clicked unit is never ordered against itself.
-            if(obj == selectedUnits[i].gameObject)
+            if(hitObject == selectedUnits[i].gameObject)
             {
                 continue;
             }
@@ -736,9 +736,9 @@ public abstract class RtsControls : MonoBehaviour {
                 // Raised by 0.01 so the marker sits just above the hit surface instead of in it.
                 Vector3 cursorPos = new Vector3(hit.point.x, hit.point.y + 0.01f, hit.point.z);
                 ps.transform.position = cursorPos;
-                foreach(Commandable obj1 in commandableUnits){
-                    if(obj1.GetComponent<CharacterAudio>() != null){
-                        obj1.GetComponent<CharacterAudio>().OnGuiAction();
+                foreach(Commandable commandable in commandableUnits){
+                    if(commandable.GetComponent<CharacterAudio>() != null){
+                        commandable.GetComponent<CharacterAudio>().OnGuiAction();
                     }
                 }
             }
@@ -755,17 +755,17 @@ public abstract class RtsControls : MonoBehaviour {
                         return Vector3.SqrMagnitude(a.transform.position - clickedCharacter.transform.position).CompareTo(Vector3.SqrMagnitude(b.transform.position - clickedCharacter.transform.position));
                     });
                 }
-                foreach(Commandable obj1 in commandableUnits){
+                foreach(Commandable commandable in commandableUnits){
                     // The old target marker is only replaced when the target changes, so repeated
                     // clicks on the same enemy keep it.
-                    if(obj1.Character.GetPreviousTargetedAgent() != clickedCharacter) {
-                        obj1.Character.DeletePreviousTargetedParticleSystem();
-                        obj1.Character.SetPreviousTargetedAgent(clickedCharacter);
+                    if(commandable.Character.GetPreviousTargetedAgent() != clickedCharacter) {
+                        commandable.Character.DeletePreviousTargetedParticleSystem();
+                        commandable.Character.SetPreviousTargetedAgent(clickedCharacter);
                     }
                     
-                    obj1.PursueEnemy(clickedCharacter);
-                    if(obj1.GetComponent<CharacterAudio>() != null){
-                        obj1.GetComponent<CharacterAudio>().OnGuiAction();
+                    commandable.PursueEnemy(clickedCharacter);
+                    if(commandable.GetComponent<CharacterAudio>() != null){
+                        commandable.GetComponent<CharacterAudio>().OnGuiAction();
                     }
                 }
             }
