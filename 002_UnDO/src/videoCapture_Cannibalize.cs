@@ -24,12 +24,12 @@ public class videoCapture_Cannibalize : MonoBehaviour {
 	/// </summary>
 	IEnumerator DoCannibalize()
 	{
-		foreach (GameObject obj in zombies)
+		foreach (GameObject zombie in zombies)
 		{
-			SequenceBehavior objBehavior = obj.GetComponent<SequenceBehavior>();
-			if (objBehavior != null)
+			SequenceBehavior sequenceBehavior = zombie.GetComponent<SequenceBehavior>();
+			if (sequenceBehavior != null)
 			{
-				objBehavior.enabled = true;
+				sequenceBehavior.enabled = true;
 			}
 			
 			yield return new WaitForSeconds (Random.Range (0.5f, 0.9f));
@@ -47,17 +47,17 @@ public class videoCapture_Cannibalize : MonoBehaviour {
 		doctorVictimBloodPuddle.particleSystem.Simulate(5.0f, true);
 		
 		//play blood particles
-		foreach (GameObject obj in bloodSpurts)
+		foreach (GameObject bloodSpurt in bloodSpurts)
 		{
-			obj.particleSystem.Play(true);
+			bloodSpurt.particleSystem.Play(true);
 		}
 		
 		while (bloodSpurts.Length > 0)
 		{
-			foreach (GameObject obj in bloodSpurts)
+			foreach (GameObject bloodSpurt in bloodSpurts)
 			{
 				yield return new WaitForSeconds (Random.Range (0.5f, 0.9f));
-				obj.particleSystem.Play(true);
+				bloodSpurt.particleSystem.Play(true);
 			}
 		}
 	}
