@@ -75,9 +75,9 @@ public class StatsTester : MonoBehaviour
         // non-numeric text set nothing.
         if (GUILayout.Button("add", skin.button))
         {
-            double stat2;
-            if (double.TryParse(statValue, out stat2))
-                StatsManager.Instance.SetStat( "fleshSpent", stat2 );
+            double value;
+            if (double.TryParse(statValue, out value))
+                StatsManager.Instance.SetStat( "fleshSpent", value );
         }
         
         if (GUILayout.Button("clear", skin.button))
