@@ -19,8 +19,8 @@ public class TouchInputModerateByFlag : MonoBehaviour
         return willProcessTouches;
 	}
 
-    public void SetWillProcessTouches( bool val )
+    public void SetWillProcessTouches( bool willProcess )
     {
-        willProcessTouches = val;
+        willProcessTouches = willProcess;
     }
 }
