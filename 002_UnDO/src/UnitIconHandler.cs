@@ -107,8 +107,8 @@ public class UnitIconHandler : MonoBehaviour {
 				name = unitProf.btnTypeSelected;
 			}
 		}else{
-			Meatsack unit_picker = unit.GetComponent<Meatsack>();
-			if(unit_picker != null){
+			Meatsack meatsack = unit.GetComponent<Meatsack>();
+			if(meatsack != null){
 				name = "Human";
 				if(selected){
 					name = "Human_selected";
