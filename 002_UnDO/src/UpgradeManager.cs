@@ -44,7 +44,7 @@ public class UpgradeManager : MonoBehaviour {
 
     public void setUpgradeLevel(string name, int level) {
         // An out-of-range level is only logged as an error; it is still saved and cached.
-        if (level < 1 || level > 4) {
+        if (level < 1 || level > maxUpgradeLevel) {
             Debug.LogError("UpgradeManager: setting upgrade[" + name + "] level[" + level + "] - OUT OF v1.0 RANGE!");
         }
         else {
