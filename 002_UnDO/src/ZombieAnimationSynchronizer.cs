@@ -160,7 +160,7 @@ public class ZombieAnimationSynchronizer : MonoBehaviour
             }
 			// Done-handling runs only once no animation state on the current model is enabled, so
 			// looping clips never reach it.
-			if (!IsAnimDonePlaying(currentLOD.animation))
+			if (!IsAnimPlaying(currentLOD.animation))
 			{
 				ProcessAnimDone();
 			}
@@ -173,7 +173,7 @@ public class ZombieAnimationSynchronizer : MonoBehaviour
 		return animation.isPlaying;
 	}
 	
-	private bool IsAnimDonePlaying(Animation animation)
+	private bool IsAnimPlaying(Animation animation)
 	{
 		bool isPlaying = false;
 		foreach (AnimationState state in animation)
