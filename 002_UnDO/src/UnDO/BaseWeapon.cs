@@ -193,7 +193,7 @@ namespace UnDO
             int damage;
             if (_isCritical)
             {
-                damage = (int)( (float)dmg * criticalHitModifier);
+                damage = (int)( dmg * criticalHitModifier);
             }
             else
             {
@@ -218,7 +218,7 @@ namespace UnDO
 
         public virtual void DoDamage(BaseCharacter enemyAgent)
         {
-            DoDamage(enemyAgent, (float)damage );
+            DoDamage(enemyAgent, damage );
         }
 
 
@@ -229,26 +229,26 @@ namespace UnDO
         /// </summary>
         public GameObject PlayWeaponFX(GameObject effect, Vector3 position, Quaternion rotation, bool pooled)
         {
-            GameObject gameObject = null;
+            GameObject effectInstance = null;
             owner.mLogger.Finer("PlayWeaponFX()");
 
             // Asking for a pooled effect with no PoolManager falls back to Instantiate. A pool
             // that returns null leads to the log below and a null return.
             if (pooled && PoolManager.Instance != null)
             {
-                gameObject = PoolManager.Instance.GetPooledObject(effect);
+                effectInstance = PoolManager.Instance.GetPooledObject(effect);
             }
             else
             {
-                gameObject = Instantiate(effect) as GameObject;
+                effectInstance = Instantiate(effect) as GameObject;
             }
 
-            if (gameObject != null)
+            if (effectInstance != null)
             {
-                gameObject.transform.position = position;
-                gameObject.transform.rotation = rotation;
+                effectInstance.transform.position = position;
+                effectInstance.transform.rotation = rotation;
 
-                ParticleSystem particleSystem = gameObject.GetComponent<ParticleSystem>();
+                ParticleSystem particleSystem = effectInstance.GetComponent<ParticleSystem>();
                 if (particleSystem != null)
                 {
                     // Simulating with restart set resets a reused pooled system before Play.
@@ -260,7 +260,7 @@ namespace UnDO
                     Debug.Log("object is not of type ParticleSystem.  Can not play weapon effect.");
                 }
 
-                ParticlesControl partControl = gameObject.GetComponent<ParticlesControl>();
+                ParticlesControl partControl = effectInstance.GetComponent<ParticlesControl>();
                 if (partControl != null)
                 {
                     partControl.enabled = true;
@@ -271,7 +271,7 @@ namespace UnDO
                 Debug.Log("No pool found for weapon FX");
             }
 
-            return gameObject;
+            return effectInstance;
         }
 
     }
