@@ -58,7 +58,7 @@ namespace UnDO {
                     // first call.
                     _LayerGroundMask = 1 << LayerMask.NameToLayer("Default");
                 }
-                return (LayerMask) _LayerGroundMask;
+                return _LayerGroundMask;
             }
         }
 
@@ -102,7 +102,7 @@ namespace UnDO {
                     // nonzero, so it is cached.
                     _LayerBlocker = (1 << LayerMask.NameToLayer("Blocking") | 1 << LayerMask.NameToLayer("Default"));
                 }
-                return (LayerMask) _LayerBlocker;
+                return _LayerBlocker;
             }
         }
 
@@ -153,7 +153,7 @@ namespace UnDO {
             foreach (GameObject go in objects) {
                 centroid += go.transform.position;
             }
-            centroid /= (float)(objects.Count);
+            centroid /= objects.Count;
         
             return centroid;
         
