@@ -265,8 +265,7 @@ namespace UnDO
 
         public static float Sinerp(float start, float end, float factor, float progress) 
         {
-            float result = Mathf.Lerp(start, end, Mathf.Sin(progress * Mathf.PI * factor));
-            return result;
+            return Mathf.Lerp(start, end, Mathf.Sin(progress * Mathf.PI * factor));
         }
     }
 }
