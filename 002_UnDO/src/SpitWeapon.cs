@@ -36,11 +36,11 @@ public class SpitWeapon : RangedWeapon
 		delta.y = 0;
 		float dist = delta.magnitude;
 		float rad = projectileAngle * Mathf.Deg2Rad;
-		float angle = Mathf.Tan(rad);
-		delta.y = dist * angle;
+		float tanAngle = Mathf.Tan(rad);
+		delta.y = dist * tanAngle;
 		// Height difference is folded into an equivalent flat range for the level-ground formula
 		// v² = range * g / sin(2θ).
-		dist += elevation/angle;
+		dist += elevation/tanAngle;
 		float magnitude = Mathf.Sqrt(dist * Physics.gravity.magnitude / Mathf.Sin(2*rad));
 		Vector3 velocity = magnitude * delta.normalized;
 		
